@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace Simplex.Mobile.Staff.Effects
+{
+    /// <summary>
+    /// Works only through the platform effect exported under this id.
+    /// </summary>
+    public class ScrollDisabledEffect : RoutingEffect
+    {
+        public ScrollDisabledEffect() : base("Simplex.ScrollDisabledEffect")
+        {
+        }
+    }
+}
