@@ -12,6 +12,8 @@ namespace Android.StandIn
     {
         public byte[] Id { get; set; } = Array.Empty<byte>();
         public string[] TextRecords { get; set; } = Array.Empty<string>();
+        /// <summary>When set, the tag's first NDEF record is a MIME record of this type (as the app's own tags carry).</summary>
+        public string MimeType { get; set; }
     }
 
     /// <summary>What the camera sees: 8-bit grey pixels, row by row.</summary>
@@ -83,6 +85,92 @@ namespace Android.StandIn
         {
             var i = Array.FindIndex(buttons ?? Array.Empty<string>(), b => string.Equals(b, answer, StringComparison.OrdinalIgnoreCase));
             return i;
+        }
+
+        // ---- The phone's system side, used by the launcher and the tests (added to the contract) ----
+
+        static Phone() => TagHeld += Nfc.NfcAdapter.Dispatch;
+
+        /// <summary>Every log line written (Log, and the system's own lines: notifications, broadcasts, wake locks, alerts).</summary>
+        public static readonly List<string> Logcat = new List<string>();
+
+        /// <summary>True while an app has NFC reader mode on: a held tag then goes to its callback only.</summary>
+        public static bool ReaderMode { get; internal set; }
+
+        /// <summary>The package of the home screen app (badge broadcasts depend on it).</summary>
+        public static string HomeScreen { get; set; } = "com.android.launcher3";
+
+        /// <summary>True once the app's process was killed (Process.KillProcess or a crash); a new start clears it.</summary>
+        public static bool Killed { get; internal set; }
+        public static event Action ProcessKilled;
+
+        internal static void Kill()
+        {
+            Util.Log.Write('I', "ActivityManager", "Killing process " + OS.Process.MyPid());
+            Killed = true;
+            App.Activity.KillAll();
+            ProcessKilled?.Invoke();
+        }
+
+        /// <summary>Runs the action on the UI thread; completes when it is done.</summary>
+        public static Task OnUi(Action action) => OnUi(() => { action(); return Task.CompletedTask; });
+
+        /// <summary>Runs the action on the UI thread (its awaits come back there); completes when it is done.</summary>
+        public static Task OnUi(Func<Task> action)
+        {
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            UiThread.Post(async () =>
+            {
+                try { await action(); done.TrySetResult(true); }
+                catch (Exception e) { done.TrySetException(e); }
+            });
+            return done.Task;
+        }
+
+        /// <summary>Completes when the UI queue has been empty for a short while (or after the timeout).</summary>
+        public static async Task Settle(int timeoutMs = 10000)
+        {
+            var end = Environment.TickCount64 + timeoutMs;
+            while (Environment.TickCount64 < end)
+            {
+                await Task.Delay(25);
+                if (UiThread.Idle && Environment.TickCount64 - UiThread.LastWork >= 250) return;
+            }
+        }
+
+        /// <summary>Waits until the condition, checked on the UI thread, holds; false after the timeout.</summary>
+        public static async Task<bool> WaitFor(Func<bool> condition, int timeoutMs = 10000)
+        {
+            var end = Environment.TickCount64 + timeoutMs;
+            do
+            {
+                var holds = false;
+                await OnUi(() => holds = condition());
+                if (holds) return true;
+                await Task.Delay(50);
+            } while (Environment.TickCount64 < end);
+            return false;
+        }
+
+        /// <summary>The user presses Back: the dialog on top gets it, else the activity in front.</summary>
+        public static Task Back() => OnUi(() =>
+        {
+            if (!App.Dialog.BackToTop()) App.Activity.Foreground?.OnBackPressed();
+        });
+
+        /// <summary>The user presses Home: the activity in front is paused and stopped.</summary>
+        public static Task Home() => OnUi(App.Activity.MoveTaskToBack);
+
+        /// <summary>Closes an alert the app dismissed itself, so that answers go to the next one.</summary>
+        internal static void Close(Task<int> alert)
+        {
+            lock (Pending)
+            {
+                var i = Pending.FindIndex(p => p.Done.Task == alert);
+                if (i < 0) return;
+                Pending[i].Done.TrySetResult(-1);
+                Pending.RemoveAt(i);
+            }
         }
     }
 }

@@ -35,23 +35,23 @@ namespace Simplex.Mobile.ScannerModule.Services
         public NfcStatus CheckNfcAvailability()
         {
             // Availability is checked first, so a device whose NFC is both unavailable and
-            // disabled reports NOT_SUPPORTED rather than DISABLED.
+            // disabled reports Unsupported rather than Disabled.
             if (CrossNFC.IsSupported)
             {
                 if (!CrossNFC.Current.IsAvailable)
                 {
-                    return NfcStatus.NOT_SUPPORTED;
+                    return NfcStatus.Unsupported;
                 }
 
                 if (!CrossNFC.Current.IsEnabled)
                 {
-                    return NfcStatus.DISABLED;
+                    return NfcStatus.Disabled;
                 }
 
-                return NfcStatus.ENABLED;
+                return NfcStatus.Available;
             }
 
-            return NfcStatus.NOT_SUPPORTED;
+            return NfcStatus.Unsupported;
             
         }
 

@@ -6,7 +6,7 @@ using Senticode.Base.Interfaces;
 using Senticode.Base.Services;
 using Simplex.Common.Interfaces.Services.Web;
 using Simplex.Common.Interfaces.Services.Web.Staff;
-using Simplex.Common.Web.Infrastructure.API.WebApi;
+using static Simplex.Common.Web.Infrastructure.API.WebApi;
 using Simplex.Common.Web.Infrastructure.Extensions;
 using Unity;
 

@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Simplex.Common.Interfaces.Services.Web;
 using Simplex.Common.Interfaces.Services.Web.Staff;
-using Simplex.Common.Web.Infrastructure.API.WebApi;
+using static Simplex.Common.Web.Infrastructure.API.WebApi;
 
 namespace Simplex.Mobile.WebClientModule.Services
 {

@@ -66,7 +66,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         public async Task<IResult<IEnumerable<ISensorType>>> GetAllSensorTypesAsync(CancellationToken cancellationToken = default)
         {
             var uri = WebApi.AddSensorSourceApiController.GetAllSensorTypes();
-            var response = await _container.Resolve<IWebClientFactory>().GetClient(apiVersions: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
+            var response = await _container.Resolve<IWebClientFactory>().GetClient(additionalHeaders: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
             if (!response.IsSuccessStatusCode)
             {
                 return new Result<IEnumerable<ISensorType>>(new Exception(response.ReasonPhrase));
@@ -85,7 +85,7 @@ namespace Simplex.Mobile.WebClientModule.Services
             try
             {
                 var uri = WebApi.SensorSourceApiController.GetAll();
-                var response = await _container.Resolve<IWebClientFactory>().GetClient(apiVersions: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
+                var response = await _container.Resolve<IWebClientFactory>().GetClient(additionalHeaders: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
                 if (!response.IsSuccessStatusCode)
                 {
                     return new Result<IEnumerable<ISensor>>(new Exception(response.ReasonPhrase));
@@ -106,7 +106,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         public async Task<IResult<IEnumerable<Guid>>> GetAllIdsAsync(Progress<int>? progress, CancellationToken cancellationToken)
         {
             var uri = WebApi.SensorSourceApiController.GetAllIds();
-            var response = await _container.Resolve<IWebClientFactory>().GetClient(apiVersions: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
+            var response = await _container.Resolve<IWebClientFactory>().GetClient(additionalHeaders: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
             if (response.IsSuccessStatusCode)
             {
                 var result = (await response.Content.ReadAsStringAsync()).ToObjectResultFromJsonString<List<Guid>>();
@@ -122,7 +122,7 @@ namespace Simplex.Mobile.WebClientModule.Services
             // Only IDs changed since the stored LastUpdateTime are requested. This method reads
             // that setting and never updates it.
             var uri = WebApi.SensorSourceApiController.GetNewIds(_settings.LastUpdateTime);
-            var response = await _container.Resolve<IWebClientFactory>().GetClient(apiVersions: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
+            var response = await _container.Resolve<IWebClientFactory>().GetClient(additionalHeaders: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
             if (response.IsSuccessStatusCode)
             {
                 var result = (await response.Content.ReadAsStringAsync()).ToObjectResultFromJsonString<List<Guid>>();
@@ -147,7 +147,7 @@ namespace Simplex.Mobile.WebClientModule.Services
             var requestData = new IdContainerModel { Ids = ids };
             // Requests that carry a body, and the picture requests, use a 30 second timeout. The
             // plain GET list calls use the factory's default.
-            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), apiVersions: _apiVersionHeaders);
+            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
             var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(requestData), System.Text.Encoding.UTF8, "application/json");
             // The content type is set again after the StringContent constructor already set it.
             // This second value has no charset parameter, so the request header ends up without
@@ -168,7 +168,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         public async Task<IResult<bool>> UpdateSensorAsync(ISensor sensor, CancellationToken cancellationToken = default)
         {
             var uri = WebApi.SensorSourceApiController.UpdateSensor();
-            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), apiVersions: _apiVersionHeaders);
+            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
             var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(sensor), System.Text.Encoding.UTF8, "application/json");
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
             var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Put, uri) { Content = content };
@@ -194,11 +194,10 @@ namespace Simplex.Mobile.WebClientModule.Services
             // This resolved settings instance is never used in this method.
             var settings = _container.Resolve<IWebClientSettings>();
 
-            // GetSensorPicture's return value is wrapped in Uri, so it must be an absolute URI, or
-            // the constructor throws before the try block is reached.
-            var uri = new Uri(WebApi.AddSensorSourceApiController.GetSensorPicture(sensorId.ToString()));
+            // A path relative to the client's base address, as every other call here sends.
+            var uri = WebApi.AddSensorSourceApiController.GetSensorPicture(sensorId.ToString());
 
-            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), apiVersions: _apiVersionHeaders);
+            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
 
             var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri);
             try
@@ -224,7 +223,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         public async Task<IResult<bool>> CheckUniqueSignalName(string signalName, string excludeSensorId = "", CancellationToken cancellationToken = default)
         {
             var uri = WebApi.AddSensorSourceApiController.CheckUniqueSignalName(signalName, excludeSensorId);
-            var response = await _container.Resolve<IWebClientFactory>().GetClient(apiVersions: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
+            var response = await _container.Resolve<IWebClientFactory>().GetClient(additionalHeaders: _apiVersionHeaders).SendAsync(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri), cancellationToken);
             if (!response.IsSuccessStatusCode)
             {
                 return new Result<bool>(new Exception(response.ReasonPhrase));
@@ -239,7 +238,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         {
             var uri = WebApi.AddSensorSourceApiController.GetSensorPictureMobile(sensorId.ToString());
 
-            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), apiVersions: _apiVersionHeaders);
+            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
 
             var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri);
             var response = await client.SendAsync(message, cancellationToken);
@@ -258,7 +257,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         {
             var uri = WebApi.AddSensorSourceApiController.DeleteSensorPicture(sensorId.ToString());
 
-            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), apiVersions: _apiVersionHeaders);
+            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
 
             var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Delete, uri);
             var response = await client.SendAsync(message, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, cancellationToken);
@@ -271,7 +270,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         public async Task<IResult<bool>> UploadSensorPictureMobile(ISensorPicture sensorPicture, CancellationToken cancellationToken = default)
         {
             var uri = WebApi.AddSensorSourceApiController.UploadSensorPictureMobile();
-            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), apiVersions: _apiVersionHeaders);
+            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
             var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(sensorPicture), System.Text.Encoding.UTF8, "application/json");
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
             var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, uri) { Content = content };
@@ -309,7 +308,7 @@ namespace Simplex.Mobile.WebClientModule.Services
 
             var client = _container.Resolve<IWebClientFactory>().GetClient(
                 timeout: TimeSpan.FromSeconds(30),
-                apiVersions: _apiVersionHeaders);
+                additionalHeaders: _apiVersionHeaders);
 
             var message = new System.Net.Http.HttpRequestMessage(
                 System.Net.Http.HttpMethod.Get,

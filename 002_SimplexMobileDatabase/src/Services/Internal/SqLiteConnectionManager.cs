@@ -47,8 +47,8 @@ namespace Simplex.Mobile.Database.Services.Internal
 
         /// <summary>
         /// Unlike GetDbContext, this returns the cached context created at initialization, which
-        /// stays bound to the file of whichever user was current then. Only Simplex_Common and
-        /// Simplex_Mobile are cached; any other config throws KeyNotFoundException.
+        /// stays bound to the file of whichever user was current then. Only Default and
+        /// MainDataBase are cached; any other config throws KeyNotFoundException.
         /// </summary>
         public DbContext GetDbStrongContext(DbConfig config)
         {
@@ -66,9 +66,9 @@ namespace Simplex.Mobile.Database.Services.Internal
             // connection.
             return Initialize(() =>
             {
-                var modules = GetDbContext(DbConfig.Simplex_Mobile);
-                _contexts.Add(DbConfig.Simplex_Common, modules);
-                _contexts.Add(DbConfig.Simplex_Mobile, modules);
+                var modules = GetDbContext(DbConfig.MainDataBase);
+                _contexts.Add(DbConfig.Default, modules);
+                _contexts.Add(DbConfig.MainDataBase, modules);
             });
         }
 

@@ -8,6 +8,10 @@ namespace Simplex.Mobile.Views.Pages.SimpPages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MeasuredValuePage : ContentView
     {
+        public MeasuredValuePage()
+        {
+            InitializeComponent();
+        }
 
         private void SensorInformationPage_BindingContextChanged(object sender, System.EventArgs e)
         {

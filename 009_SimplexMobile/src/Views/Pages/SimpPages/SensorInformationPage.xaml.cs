@@ -8,6 +8,11 @@ namespace Simplex.Mobile.Views.Pages.SimpPages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SensorInformationPage
     {
+        public SensorInformationPage()
+        {
+            InitializeComponent();
+        }
+
         private void SensorInformationPage_BindingContextChanged(object sender, System.EventArgs e)
         {
             if (BindingContext == null)

@@ -7,6 +7,11 @@ namespace Simplex.Mobile.Views.Pages.SimpPages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ZalveroMeasurementPage : ContentView
     {
+        public ZalveroMeasurementPage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Shows the dynamic-parameters heading only when at least one parameter label is visible;
         /// a label added to the layout but left out of this check never makes the heading appear.

@@ -1,0 +1,14 @@
+// Stand-in for Android.Manifest: the permission names.
+namespace Android
+{
+    public static class Manifest
+    {
+        public static class Permission
+        {
+            public const string Camera = "android.permission.CAMERA";
+            public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
+            public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
+            public const string WakeLock = "android.permission.WAKE_LOCK";
+        }
+    }
+}

@@ -1,0 +1,47 @@
+// Stands in for the Senticode.Xamarin.Tools.MVVM library: validation rules, the entry line colour, the first error.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace Senticode.Xamarin.Tools.MVVM.Validations.Interfaces
+{
+    public interface IValidationRule<T>
+    {
+        string ValidationMessage { get; set; }
+
+        bool Check(T value);
+    }
+}
+
+namespace Senticode.Xamarin.Tools.MVVM.Validations.Behaviors
+{
+    /// <summary>The colour of an entry's underline, for the platform to draw; nothing draws it here.</summary>
+    public static class LineColorBehavior
+    {
+        public static readonly BindableProperty ApplyLineColorProperty =
+            BindableProperty.CreateAttached("ApplyLineColor", typeof(bool), typeof(LineColorBehavior), false);
+
+        public static readonly BindableProperty LineColorProperty =
+            BindableProperty.CreateAttached("LineColor", typeof(Color), typeof(LineColorBehavior), Color.Default);
+    }
+}
+
+namespace Senticode.Xamarin.Tools.MVVM.Validations.Converters
+{
+    /// <summary>The first validation error (a list of errors, or one error text); for a bool target, whether there is one.</summary>
+    public class FirstValidationErrorConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            var error = value as string ?? (value as IEnumerable<string>)?.FirstOrDefault();
+            return targetType == typeof(bool) ? !string.IsNullOrEmpty(error) : error;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
