@@ -4,7 +4,6 @@ using Senticode.Xamarin.Tools.Core.Interfaces.Base;
 using Senticode.Xamarin.Tools.MVVM.ViewModelProvider;
 using Simplex.Common.Interfaces.Services.Data;
 using Simplex.Mobile.AppStateMachine.Strategies;
-using Simplex.Mobile.Commands.Menu;
 using Simplex.Mobile.ModuleAggregator;
 using Simplex.Mobile.Resources;
 using Simplex.Mobile.Services;

@@ -41,7 +41,7 @@ namespace Simplex.Mobile
 
 
 
-        private string _webServiceAddressString="https://service.example";
+        private string _webServiceAddressString;
         private IUserInfo _userInfo;
         private Xamarin.Essentials.NetworkAccess _networkAccess;
         private Uri _webServiceAddress;

@@ -7,7 +7,6 @@ using Simplex.Common.Interfaces.Models.Sensor;
 using Simplex.Common.Interfaces.Services.Data;
 using Simplex.Mobile.Models;
 using Simplex.Mobile.Services.ModelMapper;
-using Simplex.Mobile.Services.Storage;
 using Unity;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

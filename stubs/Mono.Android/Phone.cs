@@ -158,6 +158,17 @@ namespace Android.StandIn
             if (!App.Dialog.BackToTop()) App.Activity.Foreground?.OnBackPressed();
         });
 
+        /// <summary>The activity in front (resumed), if any.</summary>
+        public static App.Activity ForegroundActivity => App.Activity.Foreground;
+
+        /// <summary>The user taps a notification in the status bar; false when none has that id.</summary>
+        public static async Task<bool> TapNotification(int id)
+        {
+            var tapped = false;
+            await OnUi(() => tapped = ((App.NotificationManager)App.Application.Context.GetSystemService(Content.Context.NotificationService)).Tap(id));
+            return tapped;
+        }
+
         /// <summary>The user presses Home: the activity in front is paused and stopped.</summary>
         public static Task Home() => OnUi(App.Activity.MoveTaskToBack);
 

@@ -1,8 +1,6 @@
 using System;
 using Rg.Plugins.Popup.Extensions;
 using Senticode.Xamarin.Tools.Core.Abstractions.Staff;
-using Simplex.Common.Entities.Entities;
-using Simplex.Common.Utils;
 using Simplex.Mobile.Services;
 using Simplex.Mobile.Services.Factories;
 using Simplex.Mobile.ViewModels;

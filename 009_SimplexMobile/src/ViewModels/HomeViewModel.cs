@@ -11,7 +11,6 @@ using Simplex.Common.Interfaces.Services.Web.Staff;
 using Simplex.Common.Strings;
 using Simplex.Mobile.Commands.ScanCommands;
 using Simplex.Mobile.Commands.DataGridCommands;
-using Simplex.Mobile.Constants;
 using Simplex.Mobile.Models;
 using Simplex.Mobile.Services;
 using Simplex.Mobile.Services.Data;
@@ -27,7 +26,6 @@ using Simplex.Mobile.ViewModels.Dialogs;
 using Unity;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Simplex.Common.Interfaces.Enums.Extensions;
 
 namespace Simplex.Mobile.ViewModels
 {
@@ -85,6 +83,9 @@ namespace Simplex.Mobile.ViewModels
 
             _sensorDataSourceScheduler = container.Resolve<ISensorDataSourceScheduler>();
             _authenticationService = container.Resolve<IAuthenticationService>();
+            // The role shown in the title, which also enables the tabs, follows the sign-in state.
+            _authenticationService.LoginedChanged += async (sender, args) =>
+                CurrentUserRole = _authenticationService.Logined ? await _authenticationService.GetCurrentRole() : null;
 
             SearchBarViewModel = new SearchBarViewModel(container, settings);
             SensorInformation = new SensorInformationViewModel(container);
@@ -483,14 +484,11 @@ namespace Simplex.Mobile.ViewModels
         }
 
         /// <summary>
-        /// Skips redundant updates. The assignment is posted, so IsBusy changes only after the
-        /// current UI work finishes.
+        /// The assignment is posted, so IsBusy changes only after the current UI work finishes;
+        /// a true and a false set in one go therefore end as false.
         /// </summary>
         public void SetIsBusy(bool isBusy)
         {
-            if (IsBusy == isBusy)
-                return;
-
             Device.BeginInvokeOnMainThread(() => { IsBusy = isBusy; });
         }
 

@@ -112,10 +112,10 @@ namespace Simplex.Mobile.ViewModels
             // other than RFID or QR throws.
             switch (_settings.ScanMethod)
             {
-                case Common.Interfaces.Enums.ScanMethod.RfId:
+                case Common.Interfaces.Enums.ScanMethod.Rfid:
                     _container.Resolve<ScanRfIdCodeCommand>().Execute(string.Empty);
                     break;
-                case Common.Interfaces.Enums.ScanMethod.Qr:
+                case Common.Interfaces.Enums.ScanMethod.Barcode:
                     _container.Resolve<ScanQrCodeCommand>().Execute(string.Empty);
                     break;
                 default:

@@ -25,6 +25,7 @@ namespace Rg.Plugins.Popup.Services
             return Device.InvokeOnMainThreadAsync(() =>
             {
                 lock (_stack) _stack.Add(page);
+                page.IsPlatformEnabled = true;
                 page.SendAppearing();
             });
         }

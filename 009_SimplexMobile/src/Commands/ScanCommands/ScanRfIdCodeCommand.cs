@@ -48,10 +48,10 @@ namespace Simplex.Mobile.Commands.ScanCommands
             try
             {
                 var status = _scanner.CheckNfcAvailability();
-                // On iOS with status ReadyFirstTime, no popup is pushed and nothing is blocked
+                // On iOS with status Available, no popup is pushed and nothing is blocked
                 // here, and the scan starts directly. Every other platform or status shows the
                 // popup with a status message.
-                if (Device.RuntimePlatform != Device.iOS || status != NfcStatus.ReadyFirstTime)
+                if (Device.RuntimePlatform != Device.iOS || status != NfcStatus.Available)
                 {
                     var homeVm = _container.Resolve<HomeViewModel>();
                     homeVm.BlockNFCBackgroundScanning();
@@ -68,7 +68,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
                     // A status without a case leaves RfidMessage as the dialog set it.
                     switch (status)
                     {
-                        case NfcStatus.NotSupported:
+                        case NfcStatus.Unsupported:
                         {
                             if (confirmVm != null)
                                 confirmVm.RfidMessage =
@@ -81,7 +81,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
                                 confirmVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcDisabledMessage);
                             break;
                         }
-                        case NfcStatus.ReadyFirstTime:
+                        case NfcStatus.Available:
                         {
                             if (confirmVm != null)
                                 confirmVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcOkMessage);
@@ -99,9 +99,9 @@ namespace Simplex.Mobile.Commands.ScanCommands
                 _recognized = false;
                 _timerElapsed = false;
 
-                // The 30-second timeout runs only for ReadyFirstTime. For NotSupported or
+                // The 30-second timeout runs only for Available. For Unsupported or
                 // Disabled, the popup stays until it is closed some other way.
-                if (status == NfcStatus.ReadyFirstTime)
+                if (status == NfcStatus.Available)
                 {
                     _ctsTimeoutTimer = new CancellationTokenSource();
                     // The token is read once when the task starts and then passed in, so the wait

@@ -44,7 +44,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
 
                 // The popup is skipped only on iOS with NFC enabled. There the scan starts
                 // directly.
-                if (Device.RuntimePlatform != Device.iOS || nfcStatus != NfcStatus.Enabled)
+                if (Device.RuntimePlatform != Device.iOS || nfcStatus != NfcStatus.Available)
                 {
                     // Home screen background NFC scanning is blocked while the editor is open.
                     // Page_Disappearing releases it, and so does the catch below if setup fails.
@@ -64,13 +64,13 @@ namespace Simplex.Mobile.Commands.ScanCommands
 
                         switch (nfcStatus)
                         {
-                            case NfcStatus.Disabled:
+                            case NfcStatus.Unsupported:
                                 viewModel.RfidMessage = ResourceKeys.NfcNotSupportedMessage.L();
                                 break;
-                            case NfcStatus.Unavailable:
+                            case NfcStatus.Disabled:
                                 viewModel.RfidMessage = ResourceKeys.NfcDisabledMessage.L();
                                 break;
-                            case NfcStatus.Enabled:
+                            case NfcStatus.Available:
                                 viewModel.RfidMessage = ResourceKeys.NfcOkMessage.L();
                                 break;
                         }

@@ -34,10 +34,10 @@ namespace Simplex.Mobile.Commands.ScanCommands
 
                 if (page.BindingContext is SelectScanMethodDialogViewModel viewModel)
                 {
-                    // A null parameter selects Nfc. A non-null parameter that is not a ScanMethod
+                    // A null parameter selects Rfid. A non-null parameter that is not a ScanMethod
                     // throws on the cast, the catch swallows it, and no popup opens.
-                    viewModel.ScanMethod = (ScanMethod?)parameter ?? ScanMethod.Nfc;
-                    await _container.Resolve<INavigation>().PushPopupAsync(page, hasBackgroundAnimation: false);
+                    viewModel.ScanMethod = (ScanMethod?)parameter ?? ScanMethod.Rfid;
+                    await _container.Resolve<INavigation>().PushPopupAsync(page, false);
                 }
             }
             catch (Exception e)

@@ -14,7 +14,7 @@ using Simplex.Common.Interfaces.Models.Sensor;
 using Simplex.Common.Interfaces.Services.Data;
 using Simplex.Common.Interfaces.Services.Web;
 using Simplex.Common.Interfaces.Services.Web.Staff;
-using Simplex.Common.Web.Infrastructure.API.WebApi;
+using static Simplex.Common.Web.Infrastructure.API.WebApi;
 using Simplex.Mobile.Commands.DataGridCommands;
 using Simplex.Mobile.Models;
 using Simplex.Mobile.ViewModels;
@@ -250,9 +250,9 @@ namespace Simplex.Mobile.Services.Data
             try
             {
                 var webClient = _container.Resolve<IWebClientFactory>().GetClient();
-                var requestDatabaseName = new Uri(DatabaseInformationApiController.GetDatabaseName());
+                var requestDatabaseName = DatabaseInformationApiController.GetDatabaseName();
                 var msgDatabaseName = new HttpRequestMessage(HttpMethod.Get, requestDatabaseName);
-                var responseDatabaseName = await webClient.SendAsync(msgDatabaseName);
+                var responseDatabaseName = await webClient.SendAsync(msgDatabaseName, CancellationToken.None);
 
                 return responseDatabaseName.IsSuccessStatusCode;
             }
@@ -450,10 +450,10 @@ namespace Simplex.Mobile.Services.Data
 
         private void ClearSortValue()
         {
-            // Resets sorting to no order and no column, so a reloaded list is not shown in a
+            // Resets sorting to the default order and no column, so a reloaded list is not shown in a
             // previous sort.
             ServiceLocator.Container.Resolve<SortDataGridCommand>()
-                .Execute(new SortDataGridCommand.Parameter(Order.None, string.Empty));
+                .Execute(new SortDataGridCommand.Parameter(Order.Ascending, string.Empty));
         }
     }
 }

@@ -266,7 +266,7 @@ namespace Simplex.Mobile.Services.ModelMapper
         /// Writes only the editable fields back onto the original entity and returns that same
         /// instance. OriginalEntity must be set.
         /// </summary>
-        public static Common.Entities.Sensor MapToEntity(SensorObject model)
+        public static Common.Entities.Sensor MapToEntity(this SensorObject model)
         {
             var orig = model.OriginalEntity;
 

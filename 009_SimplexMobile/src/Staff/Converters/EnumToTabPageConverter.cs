@@ -6,7 +6,7 @@ using Xamarin.Forms;
 namespace Simplex.Mobile.Staff.Converters
 {
     /// <summary>
-    /// Returns the same assigned view instances each time. Sx, any unlisted TabPageKind and any
+    /// Returns the same assigned view instances each time. Main, any unlisted TabPageKind and any
     /// non-enum value all give Main.
     /// </summary>
     internal class EnumToTabPageConverter : IValueConverter
@@ -24,7 +24,7 @@ namespace Simplex.Mobile.Staff.Converters
             {
                 switch (current)
                 {
-                    case TabPageKind.Sx:
+                    case TabPageKind.Main:
                         return Main;
                     case TabPageKind.S:
                         return S;

@@ -1,7 +1,5 @@
 using Senticode.Xamarin.Tools.MVVM;
 using Senticode.Xamarin.Tools.MVVM.Abstractions;
-using Simplex.Common.Entities.Entities.Mobile;
-using Simplex.Common.Interfaces.Constants;
 
 namespace Simplex.Mobile.ViewModels.Abstractions
 {

@@ -17,8 +17,6 @@ using Simplex.Common.Interfaces.Models.Sensor.SensorUIObject;
 using Simplex.Common.Interfaces.Services.Data;
 using Simplex.Common.Interfaces.Services.Web;
 using Simplex.Common.Strings;
-using Simplex.Common.Web.Infrastructure.Implementation;
-using Simplex.Mobile.Helpers.Extensions;
 using Simplex.Mobile.Models;
 using Simplex.Mobile.Services.Data;
 using Simplex.Mobile.ViewModels.Abstractions;
@@ -174,7 +172,7 @@ namespace Simplex.Mobile.ViewModels.Dialogs
                     // The sensor is saved before the tab and filter change so the filter sees the
                     // new tag.
                     await _homeViewModel.SaveSelectedSensor();
-                    _homeViewModel.SelectedPage = TabPageKind.Sensor;
+                    _homeViewModel.SelectedPage = TabPageKind.S;
                     _homeViewModel.ApplyFilterWithTagAdding(TagValue);
                     _homeViewModel.SetIsBusy(false);
                 });

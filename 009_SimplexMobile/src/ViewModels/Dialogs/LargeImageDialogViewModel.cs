@@ -14,8 +14,6 @@ using Simplex.Common.Interfaces;
 using Simplex.Common.Interfaces.Models;
 using Simplex.Common.Interfaces.Services.Web;
 using Simplex.Common.Strings;
-using Simplex.Common.Web.Infrastructure.Exceptions;
-using Simplex.Mobile.Services.Exceptions;
 using Simplex.Mobile.ViewModels.Abstractions;
 using Simplex.Mobile.Views;
 using Simplex.Mobile.Views.Pages.Dialogs;

@@ -43,7 +43,7 @@ namespace Simplex.Mobile.ViewModels.Dialogs
 
         private async void SetRfIdSearch()
         {
-            await ChangeSearchMethod(ScanMethod.RfId);
+            await ChangeSearchMethod(ScanMethod.Rfid);
         }
 
         /// <summary>

@@ -55,9 +55,38 @@ namespace Xamarin.Forms
             public override double ScalingFactor => 2.625;
         }
 
+        /// <summary>Asked by each new Application: the platform takes that application's pages from then on.</summary>
         private sealed class SystemResources : ISystemResourcesProvider
         {
-            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+            public IResourceDictionary GetSystemResources()
+            {
+                if (Application.Current != null) Enable(Application.Current);
+                return new ResourceDictionary();
+            }
+        }
+
+        /// <summary>Pages and views in the application's tree count as shown (a renderer would enable them):
+        /// alerts and other work they queue until then goes ahead.</summary>
+        internal static void Enable(Application application)
+        {
+            application.DescendantAdded -= Added;
+            application.DescendantAdded += Added;
+            application.PropertyChanged -= MainPageSet;
+            application.PropertyChanged += MainPageSet;
+            if (application.MainPage != null) Enable(application.MainPage);
+        }
+
+        private static void Added(object sender, ElementEventArgs e) => Enable(e.Element);
+
+        private static void MainPageSet(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(Application.MainPage) && ((Application)sender).MainPage is Page page) Enable(page);
+        }
+
+        private static void Enable(Element element)
+        {
+            if (element is VisualElement v) v.IsPlatformEnabled = true;
+            foreach (var child in ((IElementController)element).LogicalChildren) Enable(child);
         }
 
         private sealed class PlatformServices : IPlatformServices

@@ -76,7 +76,7 @@ namespace Simplex.Mobile.Android
 
         /// <summary>
         /// A back press is used first by an open popup. When the detail stack is at its root and
-        /// the menu is closed, it switches to the CH4 tab. On CH4 it shows a three-second
+        /// the menu is closed, it switches to the Main tab. On Main it shows a three-second
         /// countdown, and a second back press inside that window kills the process.
         /// </summary>
         public override void OnBackPressed()
@@ -88,9 +88,9 @@ namespace Simplex.Mobile.Android
             if (!CanBack)
             {
                 var tabsCheck = UnityContainerExtensions.Resolve<TabBarRegion>(global::Xamarin.Forms.DependencyService.Resolve<IUnityContainer>());
-                if (tabsCheck.SelectedPage != TabPageKind.CH4)
+                if (tabsCheck.SelectedPage != TabPageKind.Main)
                 {
-                    tabsCheck.SelectedPage = TabPageKind.CH4;
+                    tabsCheck.SelectedPage = TabPageKind.Main;
                     return;
                 }
                 if (!LastBackPress.HasValue)

@@ -20,7 +20,7 @@ namespace Simplex.Mobile.Views.Pages.Controls
             set => SetValue(CaptionProperty, value);
         }
 
-        public static readonly BindableProperty OrderProperty = BindableProperty.Create(nameof(Order), typeof(Order), typeof(HeaderButtonView), Order.Asc);
+        public static readonly BindableProperty OrderProperty = BindableProperty.Create(nameof(Order), typeof(Order), typeof(HeaderButtonView), Order.Ascending);
 
         public Order Order
         {
@@ -68,9 +68,9 @@ namespace Simplex.Mobile.Views.Pages.Controls
         private void TapGestureRecognizer_OnTapped(object sender, EventArgs e)
         {
             // Flipped before executing so the parameter carries the new direction. Order defaults
-            // to Asc, so the first tap on a header sorts Desc, and each header keeps its own last
-            // direction.
-            Order = Order == Order.Asc ? Order.Desc : Order.Asc;
+            // to Ascending, so the first tap on a header sorts Descending, and each header keeps its
+            // own last direction.
+            Order = Order == Order.Ascending ? Order.Descending : Order.Ascending;
             
             _command.Execute(new SortDataGridCommand.Parameter(Order, PropertyName));
         }

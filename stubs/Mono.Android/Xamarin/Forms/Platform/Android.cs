@@ -20,6 +20,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             Application.SetCurrentApplication(application);
             _application = application;
+            Forms.Enable(application);
         }
 
         protected override void OnStart()

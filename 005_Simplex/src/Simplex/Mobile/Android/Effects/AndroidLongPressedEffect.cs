@@ -3,7 +3,8 @@ using Android.Views;
 using Simplex.Mobile.Staff.Effects;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: Xamarin.Forms.ResolutionGroupName("Simplex.Mobile.Staff.Effects")]
+[assembly: Xamarin.Forms.ResolutionGroupName("Simplex")]
+[assembly: Xamarin.Forms.ExportEffect(typeof(Simplex.Mobile.Android.Effects.AndroidLongPressedEffect), "LongPressedEffect")]
 namespace Simplex.Mobile.Android.Effects
 {
     /// <summary>

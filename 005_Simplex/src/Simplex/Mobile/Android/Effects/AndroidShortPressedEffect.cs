@@ -4,6 +4,8 @@ using Android.Views;
 using Simplex.Mobile.Staff.Effects;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(Simplex.Mobile.Android.Effects.AndroidShortPressedEffect), "ShortPressedEffect")]
+
 namespace Simplex.Mobile.Android.Effects
 {
     /// <summary>

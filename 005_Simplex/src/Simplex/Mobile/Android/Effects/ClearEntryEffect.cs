@@ -2,12 +2,13 @@ using System;
 using System.Linq;
 using Android.Content;
 using Android.Graphics;
-using Android.Net.Http;
 
 using Java.Lang;
 using Simplex.Mobile.Staff.Effects;
 using Xamarin.Forms.Platform.Android;
 using AndroidWidget = Android.Widget;
+
+[assembly: Xamarin.Forms.ExportEffect(typeof(Simplex.Mobile.Android.Effects.ClearEntryEffect), "ClearEntryEffect")]
 
 namespace Simplex.Mobile.Android.Effects
 {

@@ -7,6 +7,8 @@ using Xamarin.Forms.Platform.Android;
 using Color = Xamarin.Forms.Color;
 using GradientColor = Simplex.Mobile.Staff.Effects.GradientColor;
 
+[assembly: ExportEffect(typeof(Simplex.Mobile.Android.Effects.GradientBackgroundPlatformEffect), "GradientBackgroundEffect")]
+
 namespace Simplex.Mobile.Android.Effects
 {
     /// <summary>
@@ -43,7 +45,7 @@ namespace Simplex.Mobile.Android.Effects
         }
 
         /// <summary>
-        /// Each direction names where the gradient runs to: Left maps to RightLeft, so the first
+        /// Each direction names where the gradient runs to: ToLeft maps to RightLeft, so the first
         /// color sits on the right and the last on the left.
         /// </summary>
         protected GradientDrawable ConvertBackground(GradientColor gradientColor)
@@ -51,21 +53,21 @@ namespace Simplex.Mobile.Android.Effects
             int[] colors = gradientColor.Colors.Select(x => x.ToAndroid().ToArgb()).ToArray();
             switch (gradientColor.Direction)
             {
-                case GradientDirection.Left:
+                case GradientDirection.ToLeft:
                     return new GradientDrawable(GradientDrawable.Orientation.RightLeft, colors);
-                case GradientDirection.Right:
+                case GradientDirection.ToRight:
                     return new GradientDrawable(GradientDrawable.Orientation.LeftRight, colors);
-                case GradientDirection.Up:
+                case GradientDirection.ToTop:
                     return new GradientDrawable(GradientDrawable.Orientation.BottomTop, colors);
-                case GradientDirection.Down:
+                case GradientDirection.ToBottom:
                     return new GradientDrawable(GradientDrawable.Orientation.TopBottom, colors);
-                case GradientDirection.TopLeft:
+                case GradientDirection.ToTopLeft:
                     return new GradientDrawable(GradientDrawable.Orientation.BrTl, colors);
-                case GradientDirection.TopRight:
+                case GradientDirection.ToTopRight:
                     return new GradientDrawable(GradientDrawable.Orientation.BlTr, colors);
-                case GradientDirection.BottomLeft:
+                case GradientDirection.ToBottomLeft:
                     return new GradientDrawable(GradientDrawable.Orientation.TrBl, colors);
-                case GradientDirection.BottomRight:
+                case GradientDirection.ToBottomRight:
                     return new GradientDrawable(GradientDrawable.Orientation.TlBr, colors);
             }
 

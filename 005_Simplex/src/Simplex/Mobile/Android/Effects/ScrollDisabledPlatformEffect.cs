@@ -5,6 +5,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportEffect(typeof(Simplex.Mobile.Android.Effects.ScrollDisabledPlatformEffect), "ScrollDisabledEffect")]
+
 namespace Simplex.Mobile.Android.Effects
 {
     /// <summary>

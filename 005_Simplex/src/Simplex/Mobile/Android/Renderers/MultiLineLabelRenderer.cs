@@ -3,6 +3,8 @@ using Simplex.Mobile.Staff.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(MultiLineLabel), typeof(Simplex.Mobile.Android.Renderers.MultiLineLabelRenderer))]
+
 namespace Simplex.Mobile.Android.Renderers
 {
     public class MultiLineLabelRenderer : LabelRenderer

@@ -1,0 +1,10 @@
+namespace Simplex.Xamarin.Tools.Abstractions.Interfaces
+{
+    /// <summary>
+    /// Ends the app.
+    /// </summary>
+    public interface IXamarinAppLifeCycleService
+    {
+        void Exit();
+    }
+}
