@@ -51,11 +51,12 @@ namespace Launcher
         /// in the given folder; returns the activity in front once Home shows, or after the timeout.</summary>
         public static Activity Launch(string storageFolder, int timeoutMs = 30000)
         {
-            if (Xamarin.Forms.Application.Current != null && !Phone.Killed) Phone.OnUi(() => Android.OS.Process.KillProcess(Android.OS.Process.MyPid())).Wait();
+            var ended = Xamarin.Forms.Application.Current;
+            if (ended != null && !Phone.Killed) Phone.OnUi(() => Android.OS.Process.KillProcess(Android.OS.Process.MyPid())).Wait();
             Phone.StorageFolder = storageFolder;
             Directory.CreateDirectory(storageFolder);
             TapIcon();
-            Phone.WaitFor(() => Xamarin.Forms.Application.Current?.MainPage is MainPage { Detail: Xamarin.Forms.NavigationPage { CurrentPage: HomePage { BindingContext: HomeViewModel } } }
+            Phone.WaitFor(() => Xamarin.Forms.Application.Current != ended && Xamarin.Forms.Application.Current?.MainPage is MainPage { Detail: Xamarin.Forms.NavigationPage { CurrentPage: HomePage { BindingContext: HomeViewModel } } }
                 && Phone.ForegroundActivity is Simplex.Mobile.Android.MainActivity, timeoutMs).Wait();
             Phone.Settle(2000).Wait();
             return Phone.ForegroundActivity;

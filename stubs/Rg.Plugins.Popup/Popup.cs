@@ -9,9 +9,10 @@ namespace Rg.Plugins.Popup
     {
         public static bool IsInitialized { get; private set; }
 
-        /// <summary>Nothing is drawn here, so there are no renderers to register.</summary>
+        /// <summary>Nothing is drawn here, so there are no renderers to register; the app's new process has no popups.</summary>
         public static void Init(global::Android.Content.Context context)
         {
+            PopupNavigation.Instance.Clear();
             IsInitialized = true;
         }
 

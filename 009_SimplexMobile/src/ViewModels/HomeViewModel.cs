@@ -479,6 +479,7 @@ namespace Simplex.Mobile.ViewModels
             OnPropertyChanged(nameof(TagRFIDBarCodeI));
             OnPropertyChanged(nameof(TagRFIDBarCodeII));
             OnPropertyChanged(nameof(TagRFIDBarCodeIII));
+            OnPropertyChanged(nameof(TagTeds));
             OnPropertyChanged(nameof(IsTagsCountVisible));
             OnPropertyChanged(nameof(TagsCount));
         }

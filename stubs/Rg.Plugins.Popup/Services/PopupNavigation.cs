@@ -20,6 +20,12 @@ namespace Rg.Plugins.Popup.Services
             get { lock (_stack) return _stack.ToList(); }
         }
 
+        /// <summary>The popups of an ended process are gone.</summary>
+        internal void Clear()
+        {
+            lock (_stack) _stack.Clear();
+        }
+
         public Task PushAsync(PopupPage page, bool animate = true)
         {
             return Device.InvokeOnMainThreadAsync(() =>

@@ -159,14 +159,9 @@ namespace Simplex.Mobile.Commands.ScanCommands
                 _page.Disappearing -= Page_Disappearing;
                 _scanner.IOSCancelled -= iOS_Disappearing;
 
-                // A recognized value takes precedence, and a timeout reports a wrong tag only when
-                // nothing was read.
-                if (_recognized)
-                {
-                    var homeVm = _container.Resolve<HomeViewModel>();
-                    homeVm.ApplyFilterWithTagAdding(_recognizedValue);
-                }
-                else if (_timerElapsed)
+                // A recognized value is applied once, by OnRecognized after the popup has closed;
+                // a timeout reports a wrong tag only when nothing was read.
+                if (!_recognized && _timerElapsed)
                 {
                     await _container.Resolve<MainPage>().ProcessWrongTag();
                 }
