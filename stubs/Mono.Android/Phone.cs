@@ -91,7 +91,7 @@ namespace Android.StandIn
 
         static Phone() => TagHeld += Nfc.NfcAdapter.Dispatch;
 
-        /// <summary>Every log line written (Log, and the system's own lines: notifications, broadcasts, wake locks, alerts).</summary>
+        /// <summary>Every log line written (Log, and the system's own lines: activity starts, notifications, broadcasts, wake locks).</summary>
         public static readonly List<string> Logcat = new List<string>();
 
         /// <summary>True while an app has NFC reader mode on: a held tag then goes to its callback only.</summary>

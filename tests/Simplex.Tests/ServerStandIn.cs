@@ -19,10 +19,16 @@ namespace Simplex.Tests
             Address = "http://127.0.0.1:" + PhoneApp.FreePort();
             _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {Address}")
                 { RedirectStandardOutput = true, UseShellExecute = false });
-            string line;
-            while ((line = _process.StandardOutput.ReadLine()) != null && !line.Contains("Now listening")) { }
-            _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Lines) Lines.Add(e.Data); };
+            // Output is read asynchronously only (.NET refuses a switch from synchronous reading).
+            var listening = new System.Threading.ManualResetEventSlim();
+            _process.OutputDataReceived += (s, e) =>
+            {
+                if (e.Data == null) return;
+                if (listening.IsSet) lock (Lines) Lines.Add(e.Data);
+                else if (e.Data.Contains("Now listening")) listening.Set();
+            };
             _process.BeginOutputReadLine();
+            listening.Wait(TimeSpan.FromSeconds(60));
         }
 
         /// <summary>What the server printed after it started (e.g. the events it received).</summary>

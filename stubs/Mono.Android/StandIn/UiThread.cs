@@ -59,7 +59,21 @@ namespace Android.StandIn
         private sealed class Context : SynchronizationContext
         {
             public override void Post(SendOrPostCallback d, object state) => UiThread.Post(() => d(state));
-            public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (IsCurrent)
+                {
+                    d(state);
+                    return;
+                }
+                using var done = new ManualResetEventSlim();
+                UiThread.Post(() =>
+                {
+                    try { d(state); }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
             public override SynchronizationContext CreateCopy() => this;
         }
     }

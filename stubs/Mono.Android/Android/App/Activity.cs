@@ -30,7 +30,6 @@ namespace Android.App
         public Intent Intent { get; set; }
         public Window Window { get; } = new Window();
         public FragmentManager FragmentManager { get; } = new FragmentManager();
-        public bool IsFinishing { get; private set; }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -48,11 +47,7 @@ namespace Android.App
 
         public void RunOnUiThread(Action action) => UiThread.Run(action);
 
-        public void Finish()
-        {
-            IsFinishing = true;
-            UiThread.Post(Destroy);
-        }
+        public void Finish() => UiThread.Post(Destroy);
 
         /// <summary>The system asks the user; the user grants. The activity pauses for the system's dialog.</summary>
         public void RequestPermissions(string[] permissions, int requestCode) => UiThread.Post(() =>

@@ -10,7 +10,6 @@ namespace Android.Content
     public enum ActivityFlags
     {
         SingleTop = 0x20000000,
-        NewTask = 0x10000000,
     }
 
     public sealed class ComponentName : Java.Lang.Object
@@ -47,7 +46,6 @@ namespace Android.Content
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, int value) => Put(name, value);
         internal Intent Put(string name, object value) { _extras.Values[name] = value; return this; }
-        internal object Get(string name) => _extras.Values.TryGetValue(name, out var v) ? v : null;
 
         public Intent PutExtras(Bundle extras)
         {

@@ -11,7 +11,6 @@ namespace Android.OS
 
         public string GetString(string key) => Values.TryGetValue(key, out var v) ? v as string : null;
         public void PutString(string key, string value) => Values[key] = value;
-        public bool ContainsKey(string key) => Values.ContainsKey(key);
     }
 
     public sealed class Bundle : BaseBundle
@@ -28,7 +27,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        M = 23,
         O = 26,
         Tiramisu = 33,
     }
@@ -57,17 +55,13 @@ namespace Android.OS
             private readonly string _tag;
             internal WakeLock(WakeLockFlags flags, string tag) { _flags = flags; _tag = tag; }
 
-            public bool IsHeld { get; private set; }
-
             public void Acquire()
             {
-                IsHeld = true;
                 Log.Write('D', "PowerManagerService", $"acquireWakeLock flags={_flags} tag={_tag}");
             }
 
             public void Release()
             {
-                IsHeld = false;
                 Log.Write('D', "PowerManagerService", $"releaseWakeLock tag={_tag}");
             }
         }
