@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Android.StandIn;
 using FFImageLoading.Svg.Forms;
 using Newtonsoft.Json.Linq;
@@ -36,7 +37,7 @@ namespace Simplex.Tests
             using var server = new ServerStandIn();
             var home = await SignedIn(server);
             await Phone.OnUi(() => home.SearchBarViewModel.SetScanMethod(ScanMethod.Barcode));
-            await Press<ShortPressedEffect>();
+            await Press();
             Assert.IsType<BarScannerDialog>(Assert.Single(PopupNavigation.Instance.PopupStack));
 
             await Program.Send("code QR-0002");
@@ -51,7 +52,7 @@ namespace Simplex.Tests
         {
             using var server = new ServerStandIn();
             var home = await Selected(server, "TC_Oven_01");
-            await Press<ShortPressedEffect>();
+            await Press();
             var dialog = Assert.IsType<RfIdScannerDialog>(Assert.Single(PopupNavigation.Instance.PopupStack));
             Assert.Equal("Hold the tag to the phone.", ((RfIdScannerDialogViewModel)dialog.BindingContext).RfidMessage);
 
@@ -68,15 +69,15 @@ namespace Simplex.Tests
         {
             using var server = new ServerStandIn();
             await SignedIn(server);
-            await Press<LongPressedEffect>();
+            await Press(longPress: true);
             await Click("Search by QR code");
 
             Assert.True(await Phone.WaitFor(() => IconIs(SvgKeys.Qr_code_search)));
             Assert.Empty(PopupNavigation.Instance.PopupStack);
             Assert.Equal(ScanMethod.Barcode, PhoneApp.Resolve<AppSettings>().ScanMethod);
-            Assert.Contains("Barcode", File.ReadAllText(Path.Combine(Phone.StorageFolder, "AppSettings.xml")));
+            Assert.True(await Phone.WaitFor(() => Stored().Contains("<ScanMethod>Barcode</ScanMethod>")));
 
-            await Press<LongPressedEffect>();
+            await Press(longPress: true);
             await Click("Search by RFID tag");
             Assert.True(await Phone.WaitFor(() => IconIs(SvgKeys.RFID_search)));
         }
@@ -154,7 +155,7 @@ namespace Simplex.Tests
         }
 
         [Fact]
-        public async Task AddingATag_IsRefusedOffline_ForAViewer_AndWhenTheSensorHasItAlready()
+        public async Task AddingATag_IsRefusedForAViewer_WhenTheSensorHasItAlready_AndOffline()
         {
             using (var viewerServer = new ServerStandIn())
             {
@@ -163,35 +164,48 @@ namespace Simplex.Tests
                 await Click("Add tag\nto TC_Oven_01");
                 Assert.True(await Alerted("Warning | You are not logged in or do not have the rights for this. | OK"));
                 Assert.Equal(string.Empty, home.TagRFIDBarCodeII);
-
-                await Offered("NFC-NEW-4");
-                viewerServer.Dispose();
-                await Click("Add tag\nto TC_Oven_01");
-                Assert.True(await Alerted("Warning | There is no connection to the server.\nThe sensor data could not be updated. | OK"));
             }
 
-            using var server = new ServerStandIn();
-            var editorHome = await Selected(server, "TC_Oven_01");
-            await Offered("NFC-NEW-5");
-            await Phone.OnUi(() => editorHome.TagRFIDBarCodeII = "NFC-NEW-5");
+            using (var server = new ServerStandIn())
+            {
+                var home = await Selected(server, "TC_Oven_01");
+                await Offered("NFC-NEW-4");
+                // The tag reaches the sensor while the offer is open (as an earlier offer's Add puts it there).
+                await Phone.OnUi(() => home.TagRFIDBarCodeII = "NFC-NEW-4");
+                await Click("Add tag\nto TC_Oven_01");
+                Assert.True(await Alerted("Warning | The sensor already has this tag. | OK"));
+                await Offered("NFC-NEW-5");
+            }
             await Click("Add tag\nto TC_Oven_01");
-            Assert.True(await Alerted("Warning | The sensor already has this tag. | OK"));
+            // The connection probe is tried four times (waits of 2, 4 and 8 s) before the app gives up.
+            Assert.True(await Alerted("Warning | There is no connection to the server.\nThe sensor data could not be updated. | OK", 30000));
         }
 
         // ---- the user's steps ----
 
+        /// <summary>Started signed out on a fresh storage (English, RFID scanning), signed in through the login dialog,
+        /// the list loaded anew from the server (a start in a process that still runs keeps the earlier list a while).</summary>
         private static async Task<HomeViewModel> SignedIn(ServerStandIn server, string user = "editor")
         {
-            PhoneApp.Start(server.Address);
+            var storage = Directory.CreateTempSubdirectory("simplex-phone").FullName;
+            File.WriteAllText(Path.Combine(storage, "AppSettings.xml"), "<AppSettings><Language>en</Language><ScanMethod>Rfid</ScanMethod>" +
+                $"<WebServiceAddressString>{server.Address}</WebServiceAddressString><Token></Token><TokenType></TokenType></AppSettings>");
+            Program.Launch(storage);
             await Program.Send("code");
             lock (Phone.Alerts) Phone.Alerts.Clear();
             var home = PhoneApp.Resolve<HomeViewModel>();
+            var earlier = home.Sensors.ToList();
+            await Phone.OnUi(() => home.SearchBarViewModel.ScanValue = string.Empty);
             await Phone.OnUi(() => home.AppCommands.OpenLoginDialogCommand.Execute(null));
+            Assert.True(await Phone.WaitFor(() => PopupNavigation.Instance.PopupStack.Count == 1));
+            var login = (LoginDialogViewModel)PopupNavigation.Instance.PopupStack[0].BindingContext;
+            await Phone.OnUi(() => { login.Login = user; login.Password = user + "123"; login.AppCommands.LoginCommand.Execute(login); });
+            Assert.True(await Phone.WaitFor(() => PopupNavigation.Instance.PopupStack.Count == 0 && home.CurrentUserRole != null));
+            // The user pulls the list down, in case an earlier start's load still runs.
+            await Phone.OnUi(() => home.RefreshCommand.Execute(null));
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Count > 0 && !home.Sensors.Intersect(earlier).Any(), 30000));
+            await Phone.OnUi(() => PhoneApp.Resolve<TabBarRegion>().SelectedPage = TabPageKind.Main);
             await Phone.Settle();
-            var login = PhoneApp.Resolve<LoginDialogViewModel>();
-            await Phone.OnUi(() => { login.Login = user; login.Password = user + "123"; home.AppCommands.LoginCommand.Execute(login); });
-            Assert.True(await Phone.WaitFor(() => home.Sensors.Count > 0 && home.CurrentUserRole != null, 20000));
-            System.Console.WriteLine($"DBG popups {string.Join(",", PopupNavigation.Instance.PopupStack.Select(p => p.GetType().Name))} app {Application.Current.GetHashCode()} home {home.GetHashCode()} page {((NavigationPage)((Simplex.Mobile.Views.MainPage)Application.Current.MainPage).Detail).CurrentPage.BindingContext.GetHashCode()} count {home.Sensors.Count} role {home.CurrentUserRole} tab {PhoneApp.Resolve<TabBarRegion>().SelectedPage}");
             return home;
         }
 
@@ -208,28 +222,28 @@ namespace Simplex.Tests
         /// <summary>A tag that no sensor has, read in the scan dialog: the add-tag dialog opens.</summary>
         private static async Task Offered(string tag)
         {
-            await Press<ShortPressedEffect>();
+            await Press();
             await Program.Send("tag " + tag);
             Assert.True(await Phone.WaitFor(() => PopupNavigation.Instance.PopupStack.Any(p => p is AddTagDialog)));
         }
 
         private static async Task<string> ScanMessage()
         {
-            await Press<ShortPressedEffect>();
+            await Press();
             var message = ((RfIdScannerDialogViewModel)Assert.IsType<RfIdScannerDialog>(Assert.Single(PopupNavigation.Instance.PopupStack)).BindingContext).RfidMessage;
             await Phone.Back();
             Assert.True(await Phone.WaitFor(() => PopupNavigation.Instance.PopupStack.Count == 0));
             return message;
         }
 
-        /// <summary>A short or long press on the scan icon, as its effect passes it on.</summary>
-        private static async Task Press<TEffect>()
+        /// <summary>A short or long press on the scan icon: its effect runs the command bound to it.</summary>
+        private static async Task Press(bool longPress = false)
         {
             await Phone.OnUi(() =>
             {
                 var icon = ScanIcon();
-                var command = typeof(TEffect) == typeof(LongPressedEffect) ? LongPressedEffect.GetCommand(icon) : ShortPressedEffect.GetCommand(icon);
-                command.Execute(typeof(TEffect) == typeof(LongPressedEffect) ? LongPressedEffect.GetCommandParameter(icon) : ShortPressedEffect.GetCommandParameter(icon));
+                var command = (ICommand)icon.GetValue(longPress ? LongPressedEffect.CommandProperty : ShortPressedEffect.CommandProperty);
+                command.Execute(icon.GetValue(longPress ? LongPressedEffect.CommandParameterProperty : ShortPressedEffect.CommandParameterProperty));
             });
             await Phone.Settle();
         }
@@ -263,7 +277,21 @@ namespace Simplex.Tests
 
         private static Label Text(string text) => Views().OfType<Label>().FirstOrDefault(l => l.Text == text && l.GestureRecognizers.Count > 0);
 
-        private static Task<bool> Alerted(string alert) => Phone.WaitFor(() => { lock (Phone.Alerts) return Phone.Alerts.Contains(alert); });
+        private static Task<bool> Alerted(string alert, int timeoutMs = 10000) =>
+            Phone.WaitFor(() => { lock (Phone.Alerts) return Phone.Alerts.Contains(alert); }, timeoutMs);
+
+        /// <summary>The stored settings, or nothing while a save is writing them.</summary>
+        private static string Stored()
+        {
+            try
+            {
+                return File.ReadAllText(Path.Combine(Phone.StorageFolder, "AppSettings.xml"));
+            }
+            catch (IOException)
+            {
+                return string.Empty;
+            }
+        }
 
         private static Task<bool> Printed(ServerStandIn server, string line) => Phone.WaitFor(() => { lock (server.Lines) return server.Lines.Contains(line); });
 

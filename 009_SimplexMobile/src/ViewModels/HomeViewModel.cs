@@ -48,7 +48,13 @@ namespace Simplex.Mobile.ViewModels
 
         private readonly INfcDataService _nfcDataService;
 
-        private readonly INfcActivationService _nfcActivationService;
+        /// <summary>
+        /// The reader-mode switch of the activity now running, asked for on each use: a new activity
+        /// registers its own, and this view model outlives the activity it was built under. Null where
+        /// NFC activation is unavailable, so the activate and deactivate calls become no-ops.
+        /// </summary>
+        private INfcActivationService NfcActivationService =>
+            _container.IsRegistered<INfcActivationService>() ? _container.Resolve<INfcActivationService>() : null;
 
         private readonly IReadOnlyDictionary<string, Func<SensorObject, object>> _sortDelegates =
             new Dictionary<string, Func<SensorObject, object>>
@@ -99,16 +105,6 @@ namespace Simplex.Mobile.ViewModels
             // DataTransmitted event reaches this view model.
             _container.RegisterInstance(typeof(INfcDataService), _nfcDataService);
             _nfcDataService.DataTransmitted += OnNfcDataTransmitted;
-
-            // NFC activation may be unavailable on the device. The field then stays null and the
-            // activate and deactivate calls become no-ops.
-            try
-            {
-                _nfcActivationService = _container.Resolve<INfcActivationService>();
-            }
-            catch
-            {
-            }
         }
 
         /// <summary>
@@ -127,12 +123,12 @@ namespace Simplex.Mobile.ViewModels
 
         public void ActivateNfcBackgroundScanning()
         {
-            _nfcActivationService?.Activate();
+            NfcActivationService?.Activate();
         }
 
         public void DeactivateNfcBackgroundScanning()
         {
-            _nfcActivationService?.Deactivate();
+            NfcActivationService?.Deactivate();
         }
 
         public void BlockNFCBackgroundScanning()

@@ -46,9 +46,11 @@ namespace Simplex.Mobile.Commands.ScanCommands
                 // directly.
                 if (Device.RuntimePlatform != Device.iOS || nfcStatus != NfcStatus.Available)
                 {
-                    // Home screen background NFC scanning is blocked while the editor is open.
-                    // Page_Disappearing releases it, and so does the catch below if setup fails.
+                    // Home screen background NFC scanning is blocked, and the reader mode that would
+                    // take the tags off this scan is off, while the editor is open. Page_Disappearing
+                    // undoes both, and so does the catch below if setup fails.
                     _container.Resolve<HomeViewModel>().BlockNFCBackgroundScanning();
+                    _container.Resolve<HomeViewModel>().DeactivateNfcBackgroundScanning();
 
                     _page = _container.Resolve<DialogFactory>().ComposeDialog<RfIdEditorDialogViewModel>();
 
@@ -89,6 +91,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
             catch (Exception)
             {
                 _container.Resolve<HomeViewModel>().ReleaseNFCBackgroundScanning();
+                _container.Resolve<HomeViewModel>().ActivateNfcBackgroundScanning();
             }
             finally
             {
@@ -97,7 +100,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
         }
 
         /// <summary>
-        /// The finally releases background scanning even if stopping the scan throws.
+        /// The finally releases and reactivates background scanning even if stopping the scan throws.
         /// </summary>
         private async void Page_Disappearing(object sender, EventArgs e)
         {
@@ -112,6 +115,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
             finally
             {
                 _container.Resolve<HomeViewModel>().ReleaseNFCBackgroundScanning();
+                _container.Resolve<HomeViewModel>().ActivateNfcBackgroundScanning();
             }
         }
 
