@@ -29,8 +29,21 @@ namespace Simplex.Tests
     /// Scanning and tags (J13, J14, J17-J21): the program started as the launcher starts it, signed in to the server
     /// stand-in, a code shown to the camera or a tag held to the phone, the views' gestures and buttons.
     /// </summary>
-    public class Issue9_ScanAndTagTests
+    public class Issue9_ScanAndTagTests : IAsyncLifetime
     {
+        public Task InitializeAsync() => Task.CompletedTask;
+
+        /// <summary>The user leaves the phone as found: dialogs closed, RFID scanning, signed out (list and selection
+        /// emptied), since the next start runs in the same process.</summary>
+        public async Task DisposeAsync()
+        {
+            await PopupNavigation.Instance.PopAllAsync();
+            var home = PhoneApp.Resolve<HomeViewModel>();
+            await Phone.OnUi(() => home.SearchBarViewModel.SetScanMethod(ScanMethod.Rfid));
+            await Phone.OnUi(() => home.AppCommands.LogoutCommand.Execute(null));
+            await Phone.Settle();
+        }
+
         [Fact]
         public async Task J13_ACodeShownToTheCamera_IsPublished_AndFiltersTheList()
         {
@@ -277,8 +290,14 @@ namespace Simplex.Tests
 
         private static Label Text(string text) => Views().OfType<Label>().FirstOrDefault(l => l.Text == text && l.GestureRecognizers.Count > 0);
 
-        private static Task<bool> Alerted(string alert, int timeoutMs = 10000) =>
-            Phone.WaitFor(() => { lock (Phone.Alerts) return Phone.Alerts.Contains(alert); }, timeoutMs);
+        /// <summary>Waits for the alert; the user reads it and presses OK.</summary>
+        private static async Task<bool> Alerted(string alert, int timeoutMs = 10000)
+        {
+            var shown = await Phone.WaitFor(() => { lock (Phone.Alerts) return Phone.Alerts.Contains(alert); }, timeoutMs);
+            Phone.Answer("OK");
+            await Phone.Settle();
+            return shown;
+        }
 
         /// <summary>The stored settings, or nothing while a save is writing them.</summary>
         private static string Stored()
