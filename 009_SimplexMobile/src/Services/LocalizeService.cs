@@ -151,13 +151,18 @@ namespace Simplex.Mobile.Services
         }
 
         /// <summary>
-        /// Translations load only after login. Logging out leaves the current texts in place.
+        /// Translations load only after login. Logging out drops them, so the next login loads
+        /// them again and its TranslationChanged loads the sensors.
         /// </summary>
         private async void OnLoggedInChanged(object sender, EventArgs e)
         {
             if (_authenticationService.Logined)
             {
                 await LoadTranslationAsync();
+            }
+            else
+            {
+                ResetState();
             }
         }
 

@@ -33,14 +33,14 @@ namespace Simplex.Mobile.Commands.Login
 
             try
             {
-                // The steps stop at the first exception. If logout throws, sensors stay stored and
-                // the dialog stays open.
+                // The steps stop at the first exception. If logout throws, the dialog stays open.
+                var _modelController = _container.Resolve<ModelController>();
+                // Replacing with an empty sequence removes every stored sensor. It runs while still
+                // logged in, as the model controller replaces its list only then.
+                await _modelController.ReplaceAllObjectsAsync<Sensor>(Enumerable.Empty<Sensor>());
+
                 var _authService = _container.Resolve<IAuthenticationService>();
                 await _authService.Logout();
-
-                var _modelController = _container.Resolve<ModelController>();
-                // Replacing with an empty sequence removes every stored sensor.
-                await _modelController.ReplaceAllObjectsAsync<Sensor>(Enumerable.Empty<Sensor>());
 
                 var _homeViewModel = _container.Resolve<ViewModels.HomeViewModel>();
                 // Clears the in-memory list shown on the home screen, separately from storage.

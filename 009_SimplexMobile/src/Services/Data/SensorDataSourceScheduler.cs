@@ -405,13 +405,14 @@ namespace Simplex.Mobile.Services.Data
 
                     if (typeResult.IsSuccessful && types != null && types.Any())
                     {
-                        // Type names are matched by exact, case-sensitive equality. Sensors with
-                        // no type, or no matching type, keep their current SecondaryUnit.
+                        // Type names are matched by exact, case-sensitive equality with the
+                        // sensor's untranslated type. Sensors with no type, or no matching type,
+                        // keep their current SecondaryUnit.
                         foreach (SensorObject sensor in _modelController.Sensors)
                         {
                             if (!string.IsNullOrEmpty(sensor.SensorType))
                             {
-                                var type = types.FirstOrDefault(st => st.Name == sensor.SensorType);
+                                var type = types.FirstOrDefault(st => st.Name == sensor.OriginalEntity?.SensorType);
                                 if (type != null)
                                 {
                                     sensor.SecondaryUnit = type.SecondaryUnit;
