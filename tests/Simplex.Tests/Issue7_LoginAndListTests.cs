@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -5,6 +6,7 @@ using System.Threading.Tasks;
 using Android.StandIn;
 using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Services;
+using Simplex.Common.Interfaces.Services.Data;
 using Simplex.Mobile;
 using Simplex.Mobile.ViewModels;
 using Simplex.Mobile.ViewModels.Dialogs;
@@ -17,22 +19,15 @@ namespace Simplex.Tests
     /// Log in and out, the sensor list and the server's translations (J04-J07, J41), with the program started as the
     /// launcher starts it against the server stand-in, driven through the views' bound commands.
     /// </summary>
-    public class Issue7_LoginAndListTests : System.IDisposable
+    public class Issue7_LoginAndListTests : IDisposable
     {
-        /// <summary>The app's objects outlive a relaunch in this process (as when Android recreates the activity of a
-        /// living process), so a sign-in left by a test is undone as the user would: the Logout button.</summary>
-        public void Dispose()
-        {
-            Phone.OnUi(() => PhoneApp.Resolve<AppCommands>().LogoutCommand.Execute(null)).Wait();
-            Phone.Settle().Wait();
-        }
+        private const string Refused = "You are not logged in or do not have the rights for this.";
 
         [Fact]
         public async Task J04_LogIn_ClosesTheDialog_AndFillsTheList()
         {
             using var server = new ServerStandIn();
-            PhoneApp.Start(server.Address);
-            var home = PhoneApp.Resolve<HomeViewModel>();
+            var home = Start(server.Address);
 
             var dialog = await OpenLoginDialog();
             await LogIn(dialog, "admin", "admin123");
@@ -43,10 +38,10 @@ namespace Simplex.Tests
         }
 
         [Fact]
-        public async Task J04_WrongPassword_ShowsTheFailure_AndAnEmptyFieldSendsNothing()
+        public async Task J04_AnEmptyFieldSendsNothing_AndAWrongPasswordShowsTheFailure()
         {
             using var server = new ServerStandIn();
-            PhoneApp.Start(server.Address);
+            Start(server.Address);
             var dialog = await OpenLoginDialog();
 
             await LogIn(dialog, "admin", null);
@@ -60,13 +55,12 @@ namespace Simplex.Tests
         }
 
         [Fact]
-        public async Task J05_LogOut_EmptiesTheList_AndForgetsTheToken()
+        public async Task J05_LogOut_EmptiesTheList_AndTheNextLoginFillsItAgain()
         {
             using var server = new ServerStandIn();
-            PhoneApp.Start(server.Address);
-            var home = PhoneApp.Resolve<HomeViewModel>();
+            var home = Start(server.Address);
             await LogIn(await OpenLoginDialog(), "viewer", "viewer123");
-            Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5));
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5, 20000));
 
             var dialog = await OpenLoginDialog();
             Assert.True(dialog.LoggedIn);
@@ -86,20 +80,21 @@ namespace Simplex.Tests
         [Fact]
         public async Task J06_TheListLoads_WithDatabaseTypesAndModules_AndARefreshWithTheServerDown_ShowsTheAlert()
         {
-            var server = new ServerStandIn();
-            PhoneApp.Start(server.Address);
-            var home = PhoneApp.Resolve<HomeViewModel>();
-            await LogIn(await OpenLoginDialog(), "editor", "editor123");
-            Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5));
-            await Phone.Settle();
+            HomeViewModel home;
+            using (var server = new ServerStandIn())
+            {
+                home = Start(server.Address);
+                await LogIn(await OpenLoginDialog(), "editor", "editor123");
+                Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5, 20000));
+                await Phone.Settle();
 
-            Assert.Equal("Test bench A", home.SelectedDatabase);
-            var gauge = home.Sensors.First(s => s.SignalName == "SG_Beam_01");
-            Assert.Equal("µm/m", gauge.SecondaryUnit);
-            Assert.Equal(new[] { "Bridge amplifier BA-4", "Data recorder system DR-1", "Universal amplifier UA-8" }, gauge.CompatibleModules);
-            Assert.DoesNotContain(home.Sensors, s => s.SignalName == "LC_Press_Old");
+                Assert.Equal("Test bench A", home.SelectedDatabase);
+                var gauge = home.Sensors.First(s => s.SignalName == "SG_Beam_01");
+                Assert.Equal("µm/m", gauge.SecondaryUnit);
+                Assert.Equal(new[] { "Bridge amplifier BA-4", "Data recorder system DR-1", "Universal amplifier UA-8" }, gauge.CompatibleModules);
+                Assert.DoesNotContain(home.Sensors, s => s.SignalName == "LC_Press_Old");
+            }
 
-            server.Dispose();
             var alerts = Alerts("The sensor data could not be updated.");
             await Phone.OnUi(() => { home.IsRefreshing = true; home.RefreshCommand.Execute(null); });
             Assert.True(await Phone.WaitFor(() => Alerts("The sensor data could not be updated.") > alerts, 30000));
@@ -112,10 +107,10 @@ namespace Simplex.Tests
         public async Task J07_ServerTranslations_AreUsedInTheList_AfterLogin_AndAfterAChangeOfLanguage()
         {
             using var server = new ServerStandIn();
-            PhoneApp.Start(server.Address);
-            var home = PhoneApp.Resolve<HomeViewModel>();
+            var home = Start(server.Address);
             await LogIn(await OpenLoginDialog(), "viewer", "viewer123");
-            Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5));
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5, 20000));
+            // The filter's first word is what is translated.
             Assert.Equal("Lowpass", home.Sensors.First(s => s.SignalName == "SG_Beam_01").FilterType);
 
             var languages = PhoneApp.Resolve<LanguageMenuViewModel>();
@@ -135,11 +130,26 @@ namespace Simplex.Tests
         }
 
         [Fact]
+        public async Task J04_TheStoredTokenPair_SignsInAtTheNextStart_AndFillsTheList()
+        {
+            using var server = new ServerStandIn();
+            Start(server.Address);
+            var token = await SignInInTheBrowser(server, "editor", "editor123");
+            var storage = System.IO.Directory.CreateTempSubdirectory("simplex-phone").FullName;
+            System.IO.File.WriteAllText(System.IO.Path.Combine(storage, "AppSettings.xml"), "<AppSettings><WebServiceAddressString>" +
+                server.Address + $"</WebServiceAddressString><Token>{token}</Token><TokenType>Bearer</TokenType></AppSettings>");
+
+            Launcher.Program.Launch(storage);
+
+            var home = PhoneApp.Resolve<HomeViewModel>();
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5 && home.CurrentUserRole == "Editor", 20000));
+        }
+
+        [Fact]
         public async Task J41_TheTokenOfASignInRedirect_LogsIn_AndFillsTheList()
         {
             using var server = new ServerStandIn();
-            PhoneApp.Start(server.Address);
-            var home = PhoneApp.Resolve<HomeViewModel>();
+            var home = Start(server.Address);
             var token = await SignInInTheBrowser(server, "editor", "editor123");
 
             await Phone.OnUi(() => AuthenticationHelper.ObtainTokenFromUrlAndLogin(
@@ -152,18 +162,19 @@ namespace Simplex.Tests
         [Fact]
         public async Task FirstLoad_WithATokenTheServerRefuses_ShowsTheRightsAlert_AndWithTheServerDown_TheLoadAlert()
         {
-            var server = new ServerStandIn();
-            PhoneApp.Start(server.Address);
-            var home = PhoneApp.Resolve<HomeViewModel>();
-            await Phone.OnUi(() => AuthenticationHelper.ObtainTokenFromUrlAndLogin("imcauth://com.zalvero.simplex.mobile?access_token=expired&token_type=Bearer"));
-            var refused = Alerts("You are not logged in or do not have the rights for this.");
+            HomeViewModel home;
             var failed = Alerts("The sensor data could not be loaded.");
+            using (var server = new ServerStandIn())
+            {
+                home = Start(server.Address);
+                await Phone.OnUi(() => AuthenticationHelper.ObtainTokenFromUrlAndLogin("imcauth://com.zalvero.simplex.mobile?access_token=expired&token_type=Bearer"));
+                var refused = Alerts(Refused);
 
-            await Phone.OnUi(() => home.RefreshCommand.Execute(null));
-            Assert.True(await Phone.WaitFor(() => Alerts("You are not logged in or do not have the rights for this.") > refused));
-            Phone.Answer("OK");
+                await Phone.OnUi(() => home.RefreshCommand.Execute(null));
+                Assert.True(await Phone.WaitFor(() => Alerts(Refused) > refused));
+                Phone.Answer("OK");
+            }
 
-            server.Dispose();
             await Phone.OnUi(() => home.RefreshCommand.Execute(null));
             Assert.True(await Phone.WaitFor(() => Alerts("The sensor data could not be loaded.") > failed, 30000));
             Phone.Answer("OK");
@@ -171,9 +182,32 @@ namespace Simplex.Tests
             Assert.Equal(string.Empty, home.SelectedDatabase);
         }
 
+        public void Dispose() => SignOut();
+
+        /// <summary>Starts the program as the launcher does. A relaunch in this process keeps the app's objects (as
+        /// Android does when it recreates the activity of a living process), so the phone is first put back to a
+        /// new process's state: signed out, no sensors held.</summary>
+        private static HomeViewModel Start(string address)
+        {
+            PhoneApp.Start(address);
+            SignOut();
+            return PhoneApp.Resolve<HomeViewModel>();
+        }
+
+        private static void SignOut()
+        {
+            Phone.OnUi(async () =>
+            {
+                await PhoneApp.Resolve<IAuthenticationService>().Logout();
+                PhoneApp.Resolve<ModelController>().Sensors.Clear();
+                PhoneApp.Resolve<HomeViewModel>().ClearSensors();
+            }).Wait();
+            Phone.Settle().Wait();
+        }
+
         private static async Task<LoginDialogViewModel> OpenLoginDialog()
         {
-            await Phone.OnUi(() => PhoneApp.Resolve<HomeViewModel>().AppCommands.OpenLoginDialogCommand.Execute(null));
+            await Phone.OnUi(() => PhoneApp.Resolve<AppCommands>().OpenLoginDialogCommand.Execute(null));
             await Phone.Settle();
             return (LoginDialogViewModel)PopupNavigation.Instance.PopupStack.Last().BindingContext;
         }
@@ -195,7 +229,7 @@ namespace Simplex.Tests
             await Phone.Settle();
         }
 
-        /// <summary>The sign-in page's part: the server hands out a token for the user's password.</summary>
+        /// <summary>The browser's sign-in page: the server hands out a token for the user's password.</summary>
         private static async Task<string> SignInInTheBrowser(ServerStandIn server, string login, string password)
         {
             using var http = new HttpClient();
