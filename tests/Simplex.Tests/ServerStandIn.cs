@@ -21,8 +21,8 @@ namespace Simplex.Tests
                 { RedirectStandardOutput = true, UseShellExecute = false });
             string line;
             while ((line = _process.StandardOutput.ReadLine()) != null && !line.Contains("Now listening")) { }
-            _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Lines) Lines.Add(e.Data); };
-            _process.BeginOutputReadLine();
+            // The rest of its output is read on as it comes (a started synchronous read cannot turn asynchronous).
+            System.Threading.Tasks.Task.Run(() => { string next; while ((next = _process.StandardOutput.ReadLine()) != null) lock (Lines) Lines.Add(next); });
         }
 
         /// <summary>What the server printed after it started (e.g. the events it received).</summary>

@@ -9,17 +9,19 @@ namespace Simplex.Mobile.AppStateMachine.Strategies
 {
     /// <summary>
     /// Keeps AppState's network access and first connection profile in step with device
-    /// connectivity, and mirrors the access level into AppSettings.
+    /// connectivity, mirrors the access level into AppSettings and runs the status check.
     /// </summary>
     internal class InternetConnectionStrategy : AppStrategy<AppState>
     {
         private readonly AppSettings _appSettings;
+        private readonly IUnityContainer _container;
 
         public InternetConnectionStrategy(IUnityContainer container, AppSettings appSettings,
             IStateMachine<AppState, IStateTransformer<AppState>> stateMachine) :
             base(new StateTransformer<AppState>(x => Transform(stateMachine.State)), stateMachine)
         {
             _appSettings = appSettings;
+            _container = container;
 
             container.RegisterInstance(this);
         }
@@ -29,6 +31,8 @@ namespace Simplex.Mobile.AppStateMachine.Strategies
             // AppSettings.NetworkAccess is updated only after DoNext returns.
             StateMachine.DoNext(Transformer);
             _appSettings.NetworkAccess = e.NetworkAccess;
+            // The status check alerts the user when the phone has no internet access.
+            _container.Resolve<AppCommands>().GlobalStatusInfoCommand.Execute(null);
         }
 
         private static AppState Transform(AppState state)
@@ -47,6 +51,8 @@ namespace Simplex.Mobile.AppStateMachine.Strategies
             return base.Initialize(() =>
             {
                 Connectivity.ConnectivityChanged += ConnectivityOnConnectivityChanged;
+                // The network the app starts on is taken in as a first change.
+                ConnectivityOnConnectivityChanged(this, new ConnectivityChangedEventArgs(Connectivity.NetworkAccess, Connectivity.ConnectionProfiles));
             });
         }
 

@@ -30,6 +30,7 @@ namespace Simplex.Mobile.Commands.Navigation
                 {MenuKind.Main, () => new ViewViewModelPair(_container.Resolve<MainMenu>(), _container.Resolve<MainMenuViewModel>()) },
                 { MenuKind.About, () => new ViewViewModelPair(_container.Resolve<AboutMenu>(), _container.Resolve<AboutMenuViewModel>()) },
                 { MenuKind.Licenses, () => new ViewViewModelPair(_container.Resolve<LicensesInfoMenu>(), _container.Resolve<LicenseMenuViewModel>()) },
+                { MenuKind.Settings, () => new ViewViewModelPair(_container.Resolve<SettingsMenu>(), _container.Resolve<SettingsMenuViewModel>()) },
                 {MenuKind.Localization, () => new ViewViewModelPair(_container.Resolve<LanguageMenu>(), _container.Resolve<LanguageMenuViewModel>()) }
             };
 

@@ -63,6 +63,15 @@ namespace Simplex.Mobile.ViewModels.Menu
                            }
                        },
                        {
+                           MenuKind.Settings.ToString(),
+                           new ActionViewModel(ResourceKeys.Settings)
+                           {
+                               Command = Container.Resolve<NavigateToMenuCommand>(),
+                               Parameter = MenuKind.Settings,
+                               ImagePath = SvgKeys.Settings
+                           }
+                       },
+                       {
                            MenuKind.About.ToString() ,
                            new ActionViewModel(ResourceKeys.About)
                            {
