@@ -7,7 +7,6 @@ using Rg.Plugins.Popup.Services;
 using Simplex.Common.Strings;
 using Simplex.Mobile;
 using Simplex.Mobile.AppStateMachine.Strategies;
-using Simplex.Mobile.ViewModels;
 using Simplex.Mobile.ViewModels.Dialogs;
 using Simplex.Mobile.ViewModels.Menu;
 using Simplex.Mobile.Views;
@@ -26,19 +25,20 @@ namespace Simplex.Tests
             using var server = new ServerStandIn();
             PhoneApp.Start(server.Address);
             await SignIn("viewer", "viewer123");
-            var home = PhoneApp.Resolve<HomeViewModel>();
-            Assert.True(await Phone.WaitFor(() => home.Sensors.Count > 0, 20000));
+            // The loaded data (the list shows it through the search filter, which a relaunch here may keep).
+            var data = PhoneApp.Resolve<ModelController>().Sensors;
+            Assert.True(await Phone.WaitFor(() => data.Count > 0, 20000));
             var shown = Count("Warning | No data could be loaded from the given address.");
 
             Phone.Answers.Enqueue("OK");
             await EnterAndSave("http://127.0.0.1:" + PhoneApp.FreePort());
             Assert.True(await Phone.WaitFor(() => Count("Warning | No data could be loaded from the given address.") == shown + 1, 30000));
-            Assert.Empty(home.Sensors);
+            Assert.Empty(data);
             Phone.Answer("OK");
 
             Phone.Answers.Enqueue("OK");
             await EnterAndSave(server.Address);
-            Assert.True(await Phone.WaitFor(() => home.Sensors.Count > 0, 20000));
+            Assert.True(await Phone.WaitFor(() => data.Count > 0, 20000));
             Assert.Equal(server.Address, PhoneApp.Resolve<AppSettings>().WebServiceAddressString);
             Assert.Contains(server.Address, File.ReadAllText(Path.Combine(Phone.StorageFolder, "AppSettings.xml")));
         }
