@@ -43,8 +43,8 @@ namespace Simplex.Tests
                 Assert.Equal("http://localhost:5080", PhoneApp.Resolve<AppSettings>().WebServiceAddressString);
                 var main = Assert.IsType<MainPage>(Application.Current.MainPage);
                 Assert.IsType<HomeViewModel>(Assert.IsType<HomePage>(((NavigationPage)main.Detail).CurrentPage).BindingContext);
-                var menu = (MainMenuViewModel)Master.Content.BindingContext;
-                Assert.Equal(new[] { ResourceKeys.Main, ResourceKeys.Languages, ResourceKeys.About }, menu.MenuItems.Select(i => i.Title));
+                Assert.Equal(new[] { ResourceKeys.Main, ResourceKeys.Languages, ResourceKeys.Settings, ResourceKeys.About },
+                    ((MainViewModel)main.BindingContext).MainMenuViewModel.MenuItems.Select(i => i.Title));
             });
         }
 
@@ -83,6 +83,28 @@ namespace Simplex.Tests
 
             Assert.Equal(TabPageKind.S, home.SelectedPage);
             Assert.True(await Phone.WaitFor(() => PhoneApp.Resolve<HomePage>().Descendants().OfType<SensorInformationPage>().Any()));
+            await LogOut();
+        }
+
+        [Fact]
+        public async Task Tabs_StayOffForAViewer_AndTheRoleGoesAtLogout()
+        {
+            using var server = new ServerStandIn();
+            Launch(SignedOut(server.Address));
+            var home = PhoneApp.Resolve<HomeViewModel>();
+            var tabs = PhoneApp.Resolve<TabBarRegion>();
+            await Phone.OnUi(() => home.SearchBarViewModel.ScanValue = string.Empty);
+            await LogIn("viewer", "viewer123");
+            await Phone.OnUi(() => home.SelectedSensor = home.Sensors[0]);
+            Assert.True(await Phone.WaitFor(() => home.CurrentUserRole == "Viewer"));
+            var shown = home.SelectedPage;
+            await Tap(tabs.FindByName<Label>("pTab"));
+            Assert.False(tabs.IsEnabled);
+            Assert.Equal(shown, home.SelectedPage);
+
+            await LogOut();
+
+            Assert.Null(home.CurrentUserRole);
         }
 
         [Fact]
@@ -202,6 +224,15 @@ namespace Simplex.Tests
             var target = new[] { view }.Concat(view.Descendants().OfType<View>()).First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
             target.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(target);
         });
+
+        /// <summary>Signs out as the login dialog's Logout button does; waits until the list is emptied and no load
+        /// runs, so that the next start in this process finds no selection and no busy list.</summary>
+        private static async Task LogOut()
+        {
+            var home = PhoneApp.Resolve<HomeViewModel>();
+            await Phone.OnUi(() => PhoneApp.Resolve<AppCommands>().LogoutCommand.Execute(null));
+            Assert.True(await Phone.WaitFor(() => home.CurrentUserRole == null && home.SelectedSensor == null && home.Sensors.Count == 0 && !home.IsBusy));
+        }
 
         /// <summary>Signs in through the login dialog, as J04 does, and waits for the sensor list.</summary>
         private static async Task LogIn(string login, string password)
