@@ -271,16 +271,14 @@ namespace Simplex.Tests
             await Phone.Settle();
         }
 
+        /// <summary>The user presses a button of the dialog on top.</summary>
         private static async Task Click(string text)
         {
-            await Phone.OnUi(() => Views().OfType<Button>().Single(b => b.Text == text && b.IsEnabled).SendClicked());
+            await Phone.OnUi(() => All(PopupNavigation.Instance.PopupStack.Last()).OfType<Button>().Single(b => b.Text == text && b.IsEnabled).SendClicked());
             await Phone.Settle();
         }
 
         // ---- what the user and the server see ----
-
-        private static IEnumerable<Element> Views() =>
-            All(Application.Current.MainPage).Concat(PopupNavigation.Instance.PopupStack.SelectMany(All));
 
         private static IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
 
@@ -288,7 +286,7 @@ namespace Simplex.Tests
 
         private static bool IconIs(string svg) => ScanIcon().Source is UriImageSource u && u.Uri.OriginalString == svg;
 
-        private static Label Text(string text) => Views().OfType<Label>().FirstOrDefault(l => l.Text == text && l.GestureRecognizers.Count > 0);
+        private static Label Text(string text) => All(Application.Current.MainPage).OfType<Label>().FirstOrDefault(l => l.Text == text && l.GestureRecognizers.Count > 0);
 
         /// <summary>Waits for the alert; the user reads it and presses OK.</summary>
         private static async Task<bool> Alerted(string alert, int timeoutMs = 10000)
