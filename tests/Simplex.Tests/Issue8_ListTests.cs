@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.StandIn;
+using Rg.Plugins.Popup.Services;
+using Simplex.Common.Interfaces.Enums;
+using Simplex.Mobile.Models;
+using Simplex.Mobile.ViewModels;
+using Simplex.Mobile.Views;
+using Simplex.Mobile.Views.Pages;
+using Simplex.Mobile.Views.Pages.Controls;
+using Simplex.Mobile.Views.Pages.SimpPages;
+using Simplex.Mobile.Views.Regions;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Simplex.Tests
+{
+    /// <summary>
+    /// The sensor list (J08-J12), signed in at the server stand-in, driven through the views' bindings and taps.
+    /// </summary>
+    public class Issue8_ListTests
+    {
+        [Fact]
+        public async Task J08_TypingInTheSearchBar_FiltersTheList_AndSelectsASingleHit()
+        {
+            using var server = new ServerStandIn();
+            var home = await SignedIn(server, "editor", "editor123");
+
+            await Type("acme");
+            Assert.Equal(new[] { "Z-0001", "Z-0002", "Z-0005" }, home.Sensors.Select(s => s.ZalveroId).OrderBy(z => z));
+
+            await Type("tc-2002");
+            Assert.Equal("TC_Oven_01", Assert.Single(home.Sensors).SignalName);
+            Assert.Same(home.Sensors[0], home.SelectedSensor);
+            await Phone.OnUi(() => Assert.Same(home.Sensors[0], Grid().SelectedItem));
+        }
+
+        [Fact]
+        public async Task J09_TappingARow_SelectsItsSensor_AndAnEditorMayOpenTheTabs()
+        {
+            using var server = new ServerStandIn();
+            var home = await SignedIn(server, "editor", "editor123");
+
+            var tapped = await TapRow(2);
+            Assert.Same(tapped, home.SelectedSensor);
+            Assert.True(tapped.IsSelected);
+            await Phone.OnUi(() =>
+            {
+                Assert.Same(tapped, Grid().SelectedItem);
+                Assert.True(PhoneApp.Resolve<TabBarRegion>().IsEnabled);
+            });
+        }
+
+        [Fact]
+        public async Task J10_TappingAColumnHeader_SortsDescendingThenAscending()
+        {
+            using var server = new ServerStandIn();
+            var home = await SignedIn(server, "editor", "editor123");
+            var serials = home.Sensors.Select(s => s.SensorSerialNo).OrderBy(s => s).ToList();
+
+            var header = await Ui(() => Header("SensorSerialNo"));
+            await TapAndSettle(header);
+            Assert.Equal(Enumerable.Reverse(serials), home.Sensors.Select(s => s.SensorSerialNo));
+            Assert.True(header.IsSorted);
+            await TapAndSettle(header);
+            Assert.Equal(serials, home.Sensors.Select(s => s.SensorSerialNo));
+        }
+
+        [Fact]
+        public async Task J11_J12_TheSIMTabs_ShowTheSelectedSensor()
+        {
+            using var server = new ServerStandIn();
+            await SignedIn(server, "admin", "admin123");
+            await Type("SG-1001");
+
+            var s = await TabTexts("S");
+            Assert.IsType<SensorInformationPage>(await Ui(() => Content()));
+            Assert.Equal(new[] { "SG-1001", "Voltage", "SG_Beam_01" }, new[] { s[1], s[3], s[5] });
+            Assert.Contains("LY11-6/120", s);
+            Assert.Contains("Calibration overdue", s);
+            var i = await TabTexts("I");
+            Assert.Contains("2.4 kHz", i);
+            Assert.Contains("Bridge amplifier BA-4", await Ui(() => Tree(Content()).OfType<ListView>().Single().ItemsSource.Cast<string>().ToList()));
+            var m = await TabTexts("M");
+            Assert.Contains("mV/V", m);
+            Assert.Contains("10", m);
+            Assert.DoesNotContain(s.Concat(m), t => t.Contains(nameof(SensorObject)));
+        }
+
+        // Helpers: the phone's user at the Home page.
+
+        private static async Task<HomeViewModel> SignedIn(ServerStandIn server, string login, string password)
+        {
+            PhoneApp.Start(server.Address);
+            await Phone.OnUi(() => Tap(Tree((Element)NavigationPage.GetTitleView(HomePage())).OfType<Label>().Last()));
+            await Phone.Settle();
+            await Phone.OnUi(() =>
+            {
+                var dialog = PopupNavigation.Instance.PopupStack.Last();
+                var entries = Tree(dialog).OfType<Entry>().ToList();
+                entries[0].Text = login;
+                entries[1].Text = password;
+                Tree(dialog).OfType<Button>().Last().SendClicked();
+            });
+            var home = PhoneApp.Resolve<HomeViewModel>();
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Count > 0 && home.CurrentUserRole != null, 20000));
+            // The phone's one container outlives a test's app start, and with it the last test's tab and search text.
+            await Phone.OnUi(() => home.SelectedPage = TabPageKind.Main);
+            await Type(string.Empty);
+            return home;
+        }
+
+        private static async Task<T> Ui<T>(Func<T> read)
+        {
+            var value = default(T);
+            await Phone.OnUi(() => { value = read(); });
+            return value;
+        }
+
+        private static HomePage HomePage() => (HomePage)((NavigationPage)((MainPage)Application.Current.MainPage).Detail).CurrentPage;
+
+        private static View Content() => Tree(HomePage()).OfType<ContentView>().First(v => v.Parent is Grid && v.Content != null && !(v is TabBarRegion)).Content;
+
+        private static ListView Grid() => Tree(HomePage()).OfType<DataGridView>().Last().FindByName<ListView>("SensorsListView");
+
+        private static HeaderButtonView Header(string property) =>
+            Tree((Element)Grid().Header).OfType<HeaderButtonView>().Single(h => h.PropertyName == property);
+
+        private static IEnumerable<Element> Tree(Element e) =>
+            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
+
+        private static void Tap(View view)
+        {
+            foreach (var g in view.GestureRecognizers.OfType<TapGestureRecognizer>()) g.SendTapped(view);
+        }
+
+        private static async Task TapAndSettle(View view)
+        {
+            await Phone.OnUi(() => Tap(view));
+            await Task.Delay(300);
+            await Phone.Settle();
+        }
+
+        private static async Task Type(string text)
+        {
+            await Phone.OnUi(() => Tree(Tree(HomePage()).OfType<SearchBarView>().First()).OfType<Entry>().Single().Text = text);
+            await Phone.Settle();
+        }
+
+        private static async Task<SensorObject> TapRow(int index)
+        {
+            var row = await Ui(() => (RowView)((ViewCell)Grid().TemplatedItems[index]).View);
+            await TapAndSettle(row);
+            return (SensorObject)row.BindingContext;
+        }
+
+        private static async Task<List<string>> TabTexts(string tab)
+        {
+            await TapAndSettle(await Ui(() => Tree(PhoneApp.Resolve<TabBarRegion>()).OfType<Label>().Single(l => l.Text == tab)));
+            return await Ui(() => Tree(Content()).OfType<Label>().Select(l => l.Text).Where(t => t != null).ToList());
+        }
+    }
+}
