@@ -5,7 +5,9 @@ using System.Threading.Tasks;
 using Android.StandIn;
 using Rg.Plugins.Popup.Services;
 using Simplex.Common.Interfaces.Enums;
+using Simplex.Common.Interfaces.Services.Data;
 using Simplex.Mobile.Models;
+using Simplex.Mobile.Services.Data;
 using Simplex.Mobile.ViewModels;
 using Simplex.Mobile.Views;
 using Simplex.Mobile.Views.Pages;
@@ -89,27 +91,99 @@ namespace Simplex.Tests
             Assert.DoesNotContain(s.Concat(m), t => t.Contains(nameof(SensorObject)));
         }
 
+        [Fact]
+        public async Task TheFilter_MatchesItsElevenFieldsIgnoringCase_AndNoOther_AndDropsASelectionItHides()
+        {
+            using var server = new ServerStandIn();
+            var home = await SignedIn(server, "editor", "editor123");
+            var hits = new Dictionary<string, string>();
+            foreach (var text in new[] { "z-0004", "VIBRA", "pt-4004", "thermo", "va-10", "acc_axle", "current", "highpass", "tk-200-k", "teds-ac", "nfc-04d5", "beam top", "mv/v" })
+            {
+                await Type(text);
+                hits[text] = string.Join(",", home.Sensors.Select(x => x.ZalveroId));
+            }
+            Assert.Equal("Z-0004,Z-0003,Z-0004,Z-0002,Z-0003,Z-0003,Z-0004,Z-0003,Z-0002,Z-0003,Z-0005,,",
+                string.Join(",", hits.Values));
+
+            await Type("SG-1001");
+            Assert.NotNull(home.SelectedSensor);
+            await Type("-2");
+            Assert.Null(home.SelectedSensor);
+            await Phone.OnUi(() => Assert.Null(Grid().SelectedItem));
+        }
+
+        [Fact]
+        public async Task AViewer_MaySelectARow_ButTheTabsStayShut()
+        {
+            using var server = new ServerStandIn();
+            var home = await SignedIn(server, "viewer", "viewer123");
+            Assert.Equal("Viewer", home.CurrentUserRole);
+
+            var tapped = await TapRow(0);
+            Assert.Same(tapped, home.SelectedSensor);
+            Assert.False(await Ui(() => PhoneApp.Resolve<TabBarRegion>().IsEnabled));
+            await TabTexts("S");
+            Assert.IsType<FirstPage>(await Ui(() => Content()));
+        }
+
+        [Fact]
+        public async Task Sorting_MarksOnlyTheTappedHeader_KeepsTheFilter_AndAReloadResetsIt()
+        {
+            using var server = new ServerStandIn();
+            var home = await SignedIn(server, "editor", "editor123");
+            await Type("acme");
+            var name = await Ui(() => Header("SignalName"));
+            var serial = await Ui(() => Header("SensorSerialNo"));
+
+            await TapAndSettle(serial);
+            await TapAndSettle(name);
+            Assert.Equal(new[] { "TC_Oven_01", "SG_Beam_02", "SG_Beam_01" }, home.Sensors.Select(x => x.SignalName));
+            Assert.True(name.IsSorted);
+            Assert.False(serial.IsSorted);
+
+            // What a change of the server address runs (J34).
+            await ((SensorDataSourceScheduler)PhoneApp.Resolve<ISensorDataSourceScheduler>()).GetAllFromNewAddressAsync();
+            await Phone.Settle();
+            Assert.False(name.IsSorted);
+            Assert.Equal(new[] { "Z-0001", "Z-0002", "Z-0005" }, home.Sensors.Select(x => x.ZalveroId));
+        }
+
         // Helpers: the phone's user at the Home page.
 
+        /// <summary>
+        /// Signs in through the title's login label and dialog. The phone's one container outlives a test's app
+        /// start, and with it the last test's sign-in, tab and search text: the user first leaves those.
+        /// </summary>
         private static async Task<HomeViewModel> SignedIn(ServerStandIn server, string login, string password)
         {
             PhoneApp.Start(server.Address);
+            var home = PhoneApp.Resolve<HomeViewModel>();
+            await Phone.OnUi(() => home.SelectedPage = TabPageKind.Main);
+            await Type(string.Empty);
+            if (PhoneApp.Resolve<IAuthenticationService>().Logined) await InLoginDialog(_ => { });
+            await InLoginDialog(entries =>
+            {
+                entries[0].Text = login;
+                entries[1].Text = password;
+            });
+            var role = char.ToUpper(login[0]) + login.Substring(1);
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Count > 0 && home.CurrentUserRole == role, 20000));
+            await Phone.Settle();
+            return home;
+        }
+
+        /// <summary>Opens the login dialog, fills its visible entries and presses its visible button.</summary>
+        private static async Task InLoginDialog(Action<List<Entry>> fill)
+        {
             await Phone.OnUi(() => Tap(Tree((Element)NavigationPage.GetTitleView(HomePage())).OfType<Label>().Last()));
             await Phone.Settle();
             await Phone.OnUi(() =>
             {
-                var dialog = PopupNavigation.Instance.PopupStack.Last();
-                var entries = Tree(dialog).OfType<Entry>().ToList();
-                entries[0].Text = login;
-                entries[1].Text = password;
-                Tree(dialog).OfType<Button>().Last().SendClicked();
+                var shown = Tree(PopupNavigation.Instance.PopupStack.Last()).OfType<View>().Where(v => ((VisualElement)v.Parent).IsVisible).ToList();
+                fill(shown.OfType<Entry>().ToList());
+                shown.OfType<Button>().Single().SendClicked();
             });
-            var home = PhoneApp.Resolve<HomeViewModel>();
-            Assert.True(await Phone.WaitFor(() => home.Sensors.Count > 0 && home.CurrentUserRole != null, 20000));
-            // The phone's one container outlives a test's app start, and with it the last test's tab and search text.
-            await Phone.OnUi(() => home.SelectedPage = TabPageKind.Main);
-            await Type(string.Empty);
-            return home;
+            await Phone.Settle();
         }
 
         private static async Task<T> Ui<T>(Func<T> read)
