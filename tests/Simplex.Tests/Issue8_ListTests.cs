@@ -45,12 +45,14 @@ namespace Simplex.Tests
             using var server = new ServerStandIn();
             var home = await SignedIn(server, "editor", "editor123");
 
-            var tapped = await TapRow(2);
+            var row = await TapRow(2);
+            var tapped = (SensorObject)row.BindingContext;
             Assert.Same(tapped, home.SelectedSensor);
             Assert.True(tapped.IsSelected);
             await Phone.OnUi(() =>
             {
                 Assert.Same(tapped, Grid().SelectedItem);
+                Assert.Equal(Application.Current.Resources["SelectionYellow"], row.BackgroundColor);
                 Assert.True(PhoneApp.Resolve<TabBarRegion>().IsEnabled);
             });
         }
@@ -64,10 +66,10 @@ namespace Simplex.Tests
 
             var header = await Ui(() => Header("SensorSerialNo"));
             await TapAndSettle(header);
-            Assert.Equal(Enumerable.Reverse(serials), home.Sensors.Select(s => s.SensorSerialNo));
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Select(s => s.SensorSerialNo).SequenceEqual(Enumerable.Reverse(serials))));
             Assert.True(header.IsSorted);
             await TapAndSettle(header);
-            Assert.Equal(serials, home.Sensors.Select(s => s.SensorSerialNo));
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Select(s => s.SensorSerialNo).SequenceEqual(serials)));
         }
 
         [Fact]
@@ -96,14 +98,15 @@ namespace Simplex.Tests
         {
             using var server = new ServerStandIn();
             var home = await SignedIn(server, "editor", "editor123");
-            var hits = new Dictionary<string, string>();
+            var hits = new List<string>();
+            // Zalvero id, supplier, serial, type, sensor name, signal name and type, filter, order no., TEDS tag,
+            // tags; then a comment and a unit, which are not searched.
             foreach (var text in new[] { "z-0004", "VIBRA", "pt-4004", "thermo", "va-10", "acc_axle", "current", "highpass", "tk-200-k", "teds-ac", "nfc-04d5", "beam top", "mv/v" })
             {
                 await Type(text);
-                hits[text] = string.Join(",", home.Sensors.Select(x => x.ZalveroId));
+                hits.Add(string.Join("+", home.Sensors.Select(x => x.ZalveroId)));
             }
-            Assert.Equal("Z-0004,Z-0003,Z-0004,Z-0002,Z-0003,Z-0003,Z-0004,Z-0003,Z-0002,Z-0003,Z-0005,,",
-                string.Join(",", hits.Values));
+            Assert.Equal("Z-0004,Z-0003,Z-0004,Z-0002,Z-0003,Z-0003,Z-0004,Z-0003,Z-0002,Z-0003,Z-0005,,", string.Join(",", hits));
 
             await Type("SG-1001");
             Assert.NotNull(home.SelectedSensor);
@@ -119,8 +122,7 @@ namespace Simplex.Tests
             var home = await SignedIn(server, "viewer", "viewer123");
             Assert.Equal("Viewer", home.CurrentUserRole);
 
-            var tapped = await TapRow(0);
-            Assert.Same(tapped, home.SelectedSensor);
+            Assert.Same((await TapRow(0)).BindingContext, home.SelectedSensor);
             Assert.False(await Ui(() => PhoneApp.Resolve<TabBarRegion>().IsEnabled));
             await TabTexts("S");
             Assert.IsType<FirstPage>(await Ui(() => Content()));
@@ -137,12 +139,12 @@ namespace Simplex.Tests
 
             await TapAndSettle(serial);
             await TapAndSettle(name);
-            Assert.Equal(new[] { "TC_Oven_01", "SG_Beam_02", "SG_Beam_01" }, home.Sensors.Select(x => x.SignalName));
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Select(x => x.SignalName).SequenceEqual(new[] { "TC_Oven_01", "SG_Beam_02", "SG_Beam_01" })));
             Assert.True(name.IsSorted);
             Assert.False(serial.IsSorted);
 
-            // What a change of the server address runs (J34).
-            await ((SensorDataSourceScheduler)PhoneApp.Resolve<ISensorDataSourceScheduler>()).GetAllFromNewAddressAsync();
+            // What the Settings menu runs for a new server address (J34).
+            await Phone.OnUi(() => ((SensorDataSourceScheduler)PhoneApp.Resolve<ISensorDataSourceScheduler>()).GetAllFromNewAddressAsync());
             await Phone.Settle();
             Assert.False(name.IsSorted);
             Assert.Equal(new[] { "Z-0001", "Z-0002", "Z-0005" }, home.Sensors.Select(x => x.ZalveroId));
@@ -223,11 +225,11 @@ namespace Simplex.Tests
             await Phone.Settle();
         }
 
-        private static async Task<SensorObject> TapRow(int index)
+        private static async Task<RowView> TapRow(int index)
         {
             var row = await Ui(() => (RowView)((ViewCell)Grid().TemplatedItems[index]).View);
             await TapAndSettle(row);
-            return (SensorObject)row.BindingContext;
+            return row;
         }
 
         private static async Task<List<string>> TabTexts(string tab)
