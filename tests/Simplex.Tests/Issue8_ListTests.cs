@@ -215,7 +215,6 @@ namespace Simplex.Tests
         private static async Task TapAndSettle(View view)
         {
             await Phone.OnUi(() => Tap(view));
-            await Task.Delay(300);
             await Phone.Settle();
         }
 
