@@ -21,8 +21,8 @@ namespace Simplex.Tests
                 { RedirectStandardOutput = true, UseShellExecute = false });
             string line;
             while ((line = _process.StandardOutput.ReadLine()) != null && !line.Contains("Now listening")) { }
-            _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Lines) Lines.Add(e.Data); };
-            _process.BeginOutputReadLine();
+            // The rest is read on as it comes (a stream read synchronously cannot be switched to BeginOutputReadLine).
+            System.Threading.Tasks.Task.Run(() => { string l; while ((l = _process.StandardOutput.ReadLine()) != null) lock (Lines) Lines.Add(l); });
         }
 
         /// <summary>What the server printed after it started (e.g. the events it received).</summary>

@@ -37,7 +37,8 @@ namespace Simplex.Mobile.Commands
                 if (page.BindingContext is LargeImageDialogViewModel dialogViewModel)
                 {
                     _container.Resolve<HomeViewModel>().BlockNFCBackgroundScanning();
-                    // Background NFC reads are released only when this page disappears.
+                    // Background NFC reads are released when this page disappears, or at once
+                    // when it is not shown.
                     page.Disappearing += OnPageDisappearing;
                     // Any parameter that is not a Guid is cast to ImageSource. A value of another
                     // type throws and ends in the catch.
@@ -47,6 +48,10 @@ namespace Simplex.Mobile.Commands
                         if (await dialogViewModel.SetImage((Guid)parameter))
                         {
                             await _container.Resolve<INavigation>().PushPopupAsync(page);
+                        }
+                        else
+                        {
+                            OnPageDisappearing(page, EventArgs.Empty);
                         }
                     }
                     else if (dialogViewModel.SetImageSource((ImageSource)parameter))

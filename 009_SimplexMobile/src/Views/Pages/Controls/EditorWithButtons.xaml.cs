@@ -67,9 +67,9 @@ namespace Simplex.Mobile.Views.Pages.Controls
         public async Task<bool> CommitValue()
         {
             var homeVm = ServiceLocator.Container.Resolve<HomeViewModel>();
-            // Unchanged text skips the connection, role and save steps but still resets the
-            // changed state below.
-            if (_initialValue != FieldEditor.Text)
+            // Unchanged text, or a field not focused since its last commit or revert, skips the
+            // connection, role and save steps but still resets the changed state below.
+            if (_changedValue && _initialValue != FieldEditor.Text)
             {
                 homeVm.SetIsBusy(true);
 
