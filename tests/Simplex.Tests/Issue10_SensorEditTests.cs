@@ -11,6 +11,7 @@ using FFImageLoading.Forms;
 using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Services;
 using Simplex.Common.Interfaces.Enums;
+using Simplex.Common.Interfaces.Services.Data;
 using Simplex.Mobile;
 using Simplex.Mobile.Staff.Converters;
 using Simplex.Mobile.ViewModels;
@@ -230,6 +231,14 @@ namespace Simplex.Tests
         {
             PhoneApp.Start(server.Address);
             var home = PhoneApp.Resolve<HomeViewModel>();
+            // A relaunch in this test process keeps the app's objects: first back to a new process's state.
+            await Phone.OnUi(async () =>
+            {
+                await PhoneApp.Resolve<IAuthenticationService>().Logout();
+                PhoneApp.Resolve<ModelController>().Sensors.Clear();
+                home.ClearSensors();
+                home.SearchBarViewModel.ScanValue = string.Empty;
+            });
             await Phone.OnUi(() => home.AppCommands.OpenLoginDialogCommand.Execute(null));
             await Phone.Settle();
             var login = (LoginDialogViewModel)PopupNavigation.Instance.PopupStack.Last().BindingContext;
