@@ -28,7 +28,7 @@ using static Simplex.Common.Web.Infrastructure.API.WebApi;
 namespace Simplex.Tests
 {
     /// <summary>The P tab's jobs (J22-J27): a sensor's signal name, comments and picture, against the server stand-in.</summary>
-    public class Issue10_SensorEditTests
+    public class Issue10_SensorEditTests : IDisposable
     {
         private const string Beam = "11111111-0000-4000-8000-000000000001", Oven = "11111111-0000-4000-8000-000000000002";
 
@@ -217,7 +217,24 @@ namespace Simplex.Tests
             Assert.True(await Phone.WaitFor(() => home.SearchBarViewModel.ScanValue == "QR-0002"));
         }
 
-        private static async Task<TestSpecimenPage> OpenPTab(ServerStandIn server, string user, string sensorId)
+        /// <summary>A relaunch in this test process keeps the app's objects: the phone is put back to a new process's
+        /// state (no popup, signed out, no sensors, no search, the list tab), before a test and after it.</summary>
+        public void Dispose()
+        {
+            Phone.OnUi(async () =>
+            {
+                await PopupNavigation.Instance.PopAllAsync();
+                await PhoneApp.Resolve<IAuthenticationService>().Logout();
+                PhoneApp.Resolve<ModelController>().Sensors.Clear();
+                var home = PhoneApp.Resolve<HomeViewModel>();
+                home.ClearSensors();
+                home.SearchBarViewModel.ScanValue = string.Empty;
+                home.SelectedPage = TabPageKind.Main;
+            }).Wait();
+            Phone.Settle().Wait();
+        }
+
+        private async Task<TestSpecimenPage> OpenPTab(ServerStandIn server, string user, string sensorId)
         {
             var home = await SignIn(server, user);
             await Phone.OnUi(() => home.SelectedSensor = home.Sensors.First(s => s.Id == Guid.Parse(sensorId)));
@@ -227,18 +244,11 @@ namespace Simplex.Tests
         }
 
         /// <summary>Starts the app on the server, signs the user in (password = name + "123"); returns once the list shows.</summary>
-        private static async Task<HomeViewModel> SignIn(ServerStandIn server, string user)
+        private async Task<HomeViewModel> SignIn(ServerStandIn server, string user)
         {
             PhoneApp.Start(server.Address);
+            Dispose();
             var home = PhoneApp.Resolve<HomeViewModel>();
-            // A relaunch in this test process keeps the app's objects: first back to a new process's state.
-            await Phone.OnUi(async () =>
-            {
-                await PhoneApp.Resolve<IAuthenticationService>().Logout();
-                PhoneApp.Resolve<ModelController>().Sensors.Clear();
-                home.ClearSensors();
-                home.SearchBarViewModel.ScanValue = string.Empty;
-            });
             await Phone.OnUi(() => home.AppCommands.OpenLoginDialogCommand.Execute(null));
             await Phone.Settle();
             var login = (LoginDialogViewModel)PopupNavigation.Instance.PopupStack.Last().BindingContext;
