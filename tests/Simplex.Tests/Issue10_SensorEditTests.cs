@@ -280,9 +280,9 @@ namespace Simplex.Tests
 
         private static async Task Tap(View view)
         {
+            Assert.True(await Phone.WaitFor(() => view.IsEnabled));
             await Phone.OnUi(() =>
             {
-                Assert.True(view.IsEnabled);
                 view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
             });
             await Phone.Settle();
