@@ -142,7 +142,7 @@ namespace Simplex.Tests
 
             await Phone.Back();
             Assert.True(await Phone.WaitFor(() => Count("Press once more") == asked + 1));
-            await Task.Delay(3500);
+            await Task.Delay(5000);
             await Phone.Back();
             Assert.True(await Phone.WaitFor(() => Count("Press once more") == asked + 2));
             Assert.False(Phone.Killed);
