@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.StandIn;
@@ -22,8 +23,13 @@ namespace Simplex.Tests
     /// <summary>
     /// The sensor list (J08-J12), signed in at the server stand-in, driven through the views' bindings and taps.
     /// </summary>
-    public class Issue8_ListTests
+    public class Issue8_ListTests : IAsyncLifetime
     {
+        public Task InitializeAsync() => Task.CompletedTask;
+
+        /// <summary>Leaves the phone as the next test's start expects it: list tab, no search text, signed out.</summary>
+        public Task DisposeAsync() => Leave();
+
         [Fact]
         public async Task J08_TypingInTheSearchBar_FiltersTheList_AndSelectsASingleHit()
         {
@@ -76,7 +82,7 @@ namespace Simplex.Tests
         public async Task J11_J12_TheSIMTabs_ShowTheSelectedSensor()
         {
             using var server = new ServerStandIn();
-            await SignedIn(server, "admin", "admin123");
+            var home = await SignedIn(server, "admin", "admin123");
             await Type("SG-1001");
 
             var s = await TabTexts("S");
@@ -91,6 +97,16 @@ namespace Simplex.Tests
             Assert.Contains("mV/V", m);
             Assert.Contains("10", m);
             Assert.DoesNotContain(s.Concat(m), t => t.Contains(nameof(SensorObject)));
+
+            // Signed out and in again from the title while the tab shows; back at the list another sensor is chosen.
+            await TabTexts("S");
+            await InLoginDialog(_ => { });
+            await InLoginDialog(entries => (entries[0].Text, entries[1].Text) = ("admin", "admin123"));
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 1 && home.CurrentUserRole == "Admin"));
+            await Launcher.Program.Send("back");
+            await Type("TC-2002");
+            s = await TabTexts("S");
+            Assert.Equal(new[] { "TC-2002", "Voltage", "TC_Oven_01" }, new[] { s[1], s[3], s[5] });
         }
 
         [Fact]
@@ -153,16 +169,17 @@ namespace Simplex.Tests
         // Helpers: the phone's user at the Home page.
 
         /// <summary>
-        /// Signs in through the title's login label and dialog. The phone's one container outlives a test's app
-        /// start, and with it the last test's sign-in, tab and search text: the user first leaves those.
+        /// Starts the app in English, signed out, at the server; signs in through the title's login label and dialog.
+        /// The phone's one container outlives an app start, so the user first leaves what an earlier test left.
         /// </summary>
         private static async Task<HomeViewModel> SignedIn(ServerStandIn server, string login, string password)
         {
-            PhoneApp.Start(server.Address);
+            var storage = Directory.CreateTempSubdirectory("simplex-phone").FullName;
+            File.WriteAllText(Path.Combine(storage, "AppSettings.xml"), "<AppSettings><Language>en</Language><Token></Token><TokenType></TokenType>" +
+                $"<WebServiceAddressString>{server.Address}</WebServiceAddressString></AppSettings>");
+            Launcher.Program.Launch(storage);
             var home = PhoneApp.Resolve<HomeViewModel>();
-            await Phone.OnUi(() => home.SelectedPage = TabPageKind.Main);
-            await Type(string.Empty);
-            if (PhoneApp.Resolve<IAuthenticationService>().Logined) await InLoginDialog(_ => { });
+            await Leave();
             await InLoginDialog(entries =>
             {
                 entries[0].Text = login;
@@ -172,6 +189,17 @@ namespace Simplex.Tests
             Assert.True(await Phone.WaitFor(() => home.Sensors.Count > 0 && home.CurrentUserRole == role, 20000));
             await Phone.Settle();
             return home;
+        }
+
+        /// <summary>Goes to the list tab, empties the search bar and signs out with the dialog's Logout button.</summary>
+        private static async Task Leave()
+        {
+            var home = PhoneApp.Resolve<HomeViewModel>();
+            await Phone.OnUi(() => home.SelectedPage = TabPageKind.Main);
+            await Type(string.Empty);
+            if (!PhoneApp.Resolve<IAuthenticationService>().Logined) return;
+            await InLoginDialog(_ => { });
+            Assert.True(await Phone.WaitFor(() => home.CurrentUserRole == null && home.Sensors.Count == 0 && !home.IsBusy));
         }
 
         /// <summary>Opens the login dialog, fills its visible entries and presses its visible button.</summary>

@@ -12,6 +12,8 @@ namespace Simplex.Mobile.Views.Regions
         public SensorCommonInfoView()
         {
             InitializeComponent();
+            // The pages give this view their own context after the selected sensor's, so it updates again then.
+            BindingContextChanged += (sender, args) => ForceUpdate();
         }
 
         public void ForceUpdate()
