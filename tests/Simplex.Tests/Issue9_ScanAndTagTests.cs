@@ -61,6 +61,17 @@ namespace Simplex.Tests
         }
 
         [Fact]
+        public async Task TheScanner_ClosesAfter30sWithNoCode_WithTheWrongTagAlert()
+        {
+            using var server = new ServerStandIn();
+            var home = await SignedIn(server);
+            await Phone.OnUi(() => home.SearchBarViewModel.SetScanMethod(ScanMethod.Barcode));
+            await Press();
+            Assert.True(await Alerted("Warning | No tag was recognised. | OK", 40000));
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+        }
+
+        [Fact]
         public async Task J14_ATagHeldInTheScanDialog_IsPublished_AndOffersToAddItOnce()
         {
             using var server = new ServerStandIn();
