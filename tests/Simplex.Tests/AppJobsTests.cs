@@ -122,7 +122,7 @@ namespace Simplex.Tests
         }
 
         [Fact]
-        public async Task J29_SideMenu_GoesToLanguagesAndBack_AndMainClosesIt()
+        public async Task J29_SideMenu_GoesToLanguagesAndBack_AndMainOrBackClosesIt()
         {
             Launch(SignedOut());
             var main = (MainPage)Application.Current.MainPage;
@@ -138,6 +138,9 @@ namespace Simplex.Tests
 
             Assert.True(await Phone.WaitFor(() => !main.IsPresented));
             Assert.IsType<HomePage>(((NavigationPage)main.Detail).CurrentPage);
+            await Phone.OnUi(() => main.IsPresented = true);
+            await Phone.Back();
+            Assert.False(main.IsPresented);
         }
 
         [Fact]

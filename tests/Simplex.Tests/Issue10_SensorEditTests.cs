@@ -49,10 +49,12 @@ namespace Simplex.Tests
         }
 
         [Fact]
-        public async Task J23_SelectingASensor_ShowsItsPicture_AndEnablesThePictureButtonsForAnEditor()
+        public async Task J23_SelectingASensor_ShowsItsHeaderAndPicture_AndEnablesThePictureButtonsForAnEditor()
         {
             using var server = new ServerStandIn();
             var page = await OpenPTab(server, "editor", Beam);
+            var header = page.FindByName<SensorCommonInfoView>("CommonInfoView").Descendants().OfType<Label>().Select(l => l.Text).ToList();
+            Assert.Equal(new[] { "SG-1001", "SG_Beam_01" }, new[] { header[1], header[5] });
             Assert.Equal(await Picture(server, Beam), await Shown(page));
             Assert.All(new[] { "AddPictureFrame", "SelectPictureFrame", "DeletePictureFrame" }, f => Assert.True(page.FindByName<Frame>(f).IsEnabled));
         }

@@ -11,6 +11,7 @@ using Simplex.Mobile;
 using Simplex.Mobile.ViewModels;
 using Simplex.Mobile.ViewModels.Dialogs;
 using Simplex.Mobile.ViewModels.Menu;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Simplex.Tests
@@ -55,12 +56,12 @@ namespace Simplex.Tests
         }
 
         [Fact]
-        public async Task J05_LogOut_EmptiesTheList_AndTheNextLoginFillsItAgain()
+        public async Task J05_LogOut_EmptiesTheList_AndTheTitlesName_AndTheNextLoginFillsItAgain()
         {
             using var server = new ServerStandIn();
             var home = Start(server.Address);
             await LogIn(await OpenLoginDialog(), "viewer", "viewer123");
-            Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5, 20000));
+            Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5 && TitleUser() == "Vera Viewer", 20000));
 
             var dialog = await OpenLoginDialog();
             Assert.True(dialog.LoggedIn);
@@ -72,6 +73,7 @@ namespace Simplex.Tests
             Assert.DoesNotContain(PopupNavigation.Instance.PopupStack, p => p.BindingContext == dialog);
             Assert.Null(PhoneApp.Resolve<AppSettings>().Token);
             Assert.Null(home.CurrentUserRole);
+            Assert.Equal("Not logged in", TitleUser());
 
             await LogIn(await OpenLoginDialog(), "viewer", "viewer123");
             Assert.True(await Phone.WaitFor(() => home.Sensors.Count == 5, 20000));
@@ -204,6 +206,11 @@ namespace Simplex.Tests
             }).Wait();
             Phone.Settle().Wait();
         }
+
+        /// <summary>The first label of Home's title bar: the signed-in user's name.</summary>
+        private static string TitleUser() =>
+            NavigationPage.GetTitleView(((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage)
+                .Descendants().OfType<Label>().First().Text;
 
         private static async Task<LoginDialogViewModel> OpenLoginDialog()
         {

@@ -7,6 +7,7 @@ using Senticode.Xamarin.Tools.MVVM.Collections;
 using Simplex.Common.Interfaces.Enums;
 using Simplex.Common.Interfaces.Services.Data;
 using Simplex.Common.Interfaces.Services.Scanner;
+using Simplex.Common.Interfaces.Services.Web;
 using Simplex.Common.Interfaces.Services.Web.Staff;
 using Simplex.Common.Strings;
 using Simplex.Mobile.Commands.ScanCommands;
@@ -89,9 +90,12 @@ namespace Simplex.Mobile.ViewModels
 
             _sensorDataSourceScheduler = container.Resolve<ISensorDataSourceScheduler>();
             _authenticationService = container.Resolve<IAuthenticationService>();
-            // The role shown in the title, which also enables the tabs, follows the sign-in state.
+            // The role shown in the title, which also enables the tabs, and the user's name follow the sign-in state.
             _authenticationService.LoginedChanged += async (sender, args) =>
+            {
                 CurrentUserRole = _authenticationService.Logined ? await _authenticationService.GetCurrentRole() : null;
+                CurrentUser = _authenticationService.Logined ? await GetCurrentUserName() : LocalizeCodeExtension.L(ResourceKeys.NotLoggedIn);
+            };
 
             SearchBarViewModel = new SearchBarViewModel(container, settings);
             SensorInformation = new SensorInformationViewModel(container);
@@ -658,6 +662,24 @@ namespace Simplex.Mobile.ViewModels
                     SetProperty(ref _currentUser, value.Substring(0, 20) + "...");
                 else
                     SetProperty(ref _currentUser, value);
+            }
+        }
+
+        /// <summary>
+        /// The signed-in user's name from the back end's user info; a refused or failed call gives an
+        /// empty name.
+        /// </summary>
+        private async Task<string> GetCurrentUserName()
+        {
+            try
+            {
+                var info = await _container.Resolve<IAuthenticationWebService>()
+                    .GetInfo(_authenticationService.TokenType, _authenticationService.AccessToken);
+                return info != null && info.TryGetValue("name", out var name) ? name.ToString() : string.Empty;
+            }
+            catch (Exception)
+            {
+                return string.Empty;
             }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms.Forms (Xamarin.Forms.Platform.Android): Init installs a headless platform -
 // Device.PlatformServices over the phone's one UI thread (posted work in order, timers, a ticker), the system
-// resources, the registrations of exported effects and renderers, and Forms alerts put to the phone's user.
+// resources, the registrations of exported effects and renderers, Forms alerts put to the phone's user, and Back
+// closing an open side menu as the platform's master-detail renderer does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -86,7 +87,21 @@ namespace Xamarin.Forms
         private static void Enable(Element element)
         {
             if (element is VisualElement v) v.IsPlatformEnabled = true;
+            if (element is IFlyoutPageController flyout)
+            {
+                flyout.BackButtonPressed -= CloseFlyout;
+                flyout.BackButtonPressed += CloseFlyout;
+            }
             foreach (var child in ((IElementController)element).LogicalChildren) Enable(child);
+        }
+
+        /// <summary>As the platform's master-detail renderer does: Back closes an open side menu and is taken.</summary>
+        private static void CloseFlyout(object sender, BackButtonPressedEventArgs e)
+        {
+            var page = (FlyoutPage)sender;
+            if (!page.IsPresented || !((IFlyoutPageController)page).CanChangeIsPresented) return;
+            page.IsPresented = false;
+            e.Handled = true;
         }
 
         private sealed class PlatformServices : IPlatformServices
