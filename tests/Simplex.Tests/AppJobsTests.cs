@@ -156,6 +156,21 @@ namespace Simplex.Tests
         }
 
         [Fact]
+        public async Task J30_German_ReachesTheAppsOwnTextsAndTheAboutBody_AndEnglishBringsThemBack()
+        {
+            Launch(SignedOut());
+            var search = PhoneApp.Resolve<HomePage>().Descendants().OfType<SearchBarView>().Single().Descendants().OfType<Entry>().Single();
+
+            await ChooseLanguage("German");
+            Assert.True(await Phone.WaitFor(() => search.Placeholder == "Suchen" && MenuText(ResourceKeys.Languages) == "Sprachen"));
+            Assert.Contains("Sensordatenbank", await AboutBody());
+
+            await ChooseLanguage("English");
+            Assert.True(await Phone.WaitFor(() => search.Placeholder == "Search" && MenuText(ResourceKeys.Languages) == "Languages"));
+            Assert.Contains("sensor database", await AboutBody());
+        }
+
+        [Fact]
         public async Task J31_About_ShowsItsPage_KeepsItInALanguageWithoutOne_AndOpensTheCompanyLink()
         {
             Launch(SignedOut());
@@ -164,7 +179,7 @@ namespace Simplex.Tests
             var page = ((HtmlWebViewSource)about.WebViewSource).Html;
             Assert.Contains("<body>", page);
 
-            await Phone.OnUi(() => PhoneApp.Resolve<ILocalize>().CultureContext = new CultureInfo("fr"));
+            await Phone.OnUi(() => PhoneApp.Resolve<ILocalize>().CultureContext = new CultureInfo("ja"));
             Assert.Same(page, ((HtmlWebViewSource)about.WebViewSource).Html);
             await Tap(Master.Content.Descendants().OfType<LinkLabel>().Single());
             Assert.True(await Phone.WaitFor(() => PhoneApp.Logged("no app to open https://example.com")));
@@ -187,6 +202,23 @@ namespace Simplex.Tests
 
         private static MenuItemView MenuItem(string title) =>
             Master.Content.Descendants().OfType<MenuItemView>().Single(v => ((ActionViewModel)v.BindingContext).Title == title);
+
+        private static string MenuText(string title) => MenuItem(title).Descendants().OfType<Label>().Single().Text;
+
+        /// <summary>The user opens the Languages menu and taps the language's row; the menu closes.</summary>
+        private static async Task ChooseLanguage(string title)
+        {
+            await Phone.OnUi(() => PhoneApp.Resolve<AppCommands>().NavigateToMenuCommand.Execute(MenuKind.Localization));
+            await Tap(Master.Content.Descendants().OfType<Frame>().Single(r => ((Simplex.Mobile.Models.LanguageObject)r.BindingContext).Title == title));
+            Assert.True(await Phone.WaitFor(() => Master.Content is MainMenu));
+        }
+
+        /// <summary>The user opens the About menu: the body it shows.</summary>
+        private static async Task<string> AboutBody()
+        {
+            await Phone.OnUi(() => PhoneApp.Resolve<AppCommands>().NavigateToMenuCommand.Execute(MenuKind.About));
+            return ((HtmlWebViewSource)((AboutMenuViewModel)Master.Content.BindingContext).WebViewSource).Html;
+        }
 
         /// <summary>Stored settings of a signed-out phone in English, pointed at the address (by default one where
         /// nothing answers).</summary>
