@@ -1,5 +1,6 @@
 // The one start (stands in for the phone's home screen and its user): launches the app's launcher activity as the
-// home screen does, keeps the phone's UI thread running, and turns lines on standard input into the device's events.
+// home screen does, keeps the phone's UI thread running, and turns lines on standard input into the device's events
+// and the user's eyes and finger on its screen (Screen.cs).
 // End of input: the user leaves the app (pause, stop: its settings are saved) and the phone is put away.
 using System;
 using System.IO;
@@ -21,7 +22,8 @@ namespace Launcher
 {
     public static class Program
     {
-        private const string Help = "events: back | home | launch | tag <text> | tagid <hex> | apptag [text] | code [text] | answer <button> | photo <path> | gallery <path> | notification <id> | sleep <ms>";
+        private const string Help = "events: back | home | launch | tag <text> | tagid <hex> | apptag [text] | code [text] | answer <button> | photo <path> | gallery <path> | notification <id> | sleep <ms>"
+            + "; screen: screen | tap <#n|text> | doubletap <#n|text> | longpress <#n|text> | type <#n|placeholder> = <text> | done <#n|text> | pull <#n|text> | menu";
 
         public static int Main(string[] args)
         {
@@ -82,6 +84,8 @@ namespace Launcher
                 case "gallery": Phone.GalleryPhotoPath = arg.Length > 0 ? arg : null; break;
                 case "notification": await Phone.TapNotification(int.Parse(arg)); break;
                 case "sleep": await Task.Delay(int.Parse(arg)); break;
+                case "screen": case "tap": case "doubletap": case "longpress": case "type": case "done": case "pull": case "menu":
+                    await Phone.OnUi(() => Screen.Act(parts[0].ToLowerInvariant(), arg)); break;
                 default: Console.Error.WriteLine(Help); return;
             }
             await Phone.Settle(2000);
