@@ -174,6 +174,19 @@ namespace Simplex.Tests
         }
 
         [Fact]
+        public async Task J30_StartedInGerman_TheMenuOffersTheFive_AndEnglishBringsTheTextsBack()
+        {
+            Launch(SignedOut().Replace("<Language>en<", "<Language>de<"));
+            Assert.True(await Phone.WaitFor(() => MenuText(ResourceKeys.Languages) == "Sprachen"));
+            await Phone.OnUi(() => PhoneApp.Resolve<AppCommands>().NavigateToMenuCommand.Execute(MenuKind.Localization));
+            Assert.Equal(new[] { "English", "German", "French", "Chinese (Simplified)", "Chinese (Traditional)" },
+                Master.Content.Descendants().OfType<Frame>().Select(r => ((Simplex.Mobile.Models.LanguageObject)r.BindingContext).Title));
+
+            await ChooseLanguage("English");
+            Assert.True(await Phone.WaitFor(() => MenuText(ResourceKeys.Languages) == "Languages"));
+        }
+
+        [Fact]
         public async Task J31_About_ShowsItsPage_KeepsItInALanguageWithoutOne_AndOpensTheCompanyLink()
         {
             Launch(SignedOut());

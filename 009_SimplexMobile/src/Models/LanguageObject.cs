@@ -4,8 +4,8 @@ using Senticode.Xamarin.Tools.MVVM.Abstractions;
 namespace Simplex.Mobile.Models
 {
     /// <summary>
-    /// A selectable language entry. Title starts as the culture's display name, which depends on
-    /// the current UI culture.
+    /// A selectable language entry. Title starts as the culture's English name, the same in every
+    /// UI culture.
     /// </summary>
     public class LanguageObject : ModelBase
     {
@@ -14,7 +14,7 @@ namespace Simplex.Mobile.Models
         public LanguageObject(CultureInfo culture)
         {
             Culture = culture;
-            Title = culture.DisplayName;
+            Title = culture.EnglishName;
         }
 
         public CultureInfo Culture { get; }

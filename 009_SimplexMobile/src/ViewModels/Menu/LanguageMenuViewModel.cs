@@ -34,7 +34,7 @@ namespace Simplex.Mobile.ViewModels.Menu
 
             Languages.ReplaceAll(localize.AvailableImplementation.Select(x => new LanguageObject(x)).ToList());
 
-            // Only cultures whose Title matches one of these five display names are offered; the
+            // Only cultures whose Title matches one of these five English names are offered; the
             // match is exact and case-sensitive.
             Languages.Where(lang => lang.Title != "English" && lang.Title != "German" && lang.Title != "French" && lang.Title != "Chinese (Traditional)" && lang.Title != "Chinese (Simplified)").ToList().ForEach(lang => Languages.Remove(lang));
             container.RegisterInstance(this);
