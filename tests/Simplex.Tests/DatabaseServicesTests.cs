@@ -30,7 +30,7 @@ namespace Simplex.Tests
         {
             _container.RegisterInstance<IFileHelper>(new TempFileHelper(_dir));
             MobileDataBaseModuleInitializer.Instance.Initialize(_container);
-            // The context builds the schema only for the first file of the process; this file may not be it.
+            // The context builds the schema the first time each file is opened; this makes sure of it.
             using var db = _container.Resolve<IConnectionManager>().GetDbContext();
             db.Database.EnsureCreated();
         }

@@ -220,7 +220,7 @@ namespace Simplex.Tests
         public async Task LocalDatabase_StoresReadsUpdatesAndDeletes_InThePrivateStorage()
         {
             PhoneApp.Start();
-            // The schema is built once per process, for the first file opened: in the test process another test's.
+            // The schema is built the first time each file is opened; this makes sure of it.
             using (var db = PhoneApp.Resolve<IConnectionManager>().GetDbContext()) db.Database.EnsureCreated();
             var service = PhoneApp.Resolve<IGuidIdDataBaseService<DatabaseInformation>>();
 

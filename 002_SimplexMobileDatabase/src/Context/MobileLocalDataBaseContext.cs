@@ -1,5 +1,7 @@
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Simplex.Common.Entities;
 
@@ -9,20 +11,18 @@ namespace Simplex.Mobile.Database.Context
     {
         private readonly string _databasePath;
         /// <summary>
-        /// Static, so the create-and-check runs once per process, for the first path seen. Files
-        /// opened later for other users skip it.
+        /// Static, so the create-and-check runs once per process for each path, the first time a
+        /// user's file is opened.
         /// </summary>
-        private static bool _isInitialized;
+        private static readonly ConcurrentDictionary<string, bool> _initializedPaths = new ConcurrentDictionary<string, bool>();
 
         public MobileLocalDataBaseContext(string databasePath)
         {
             _databasePath = databasePath;
 
-            if (_isInitialized == false)
+            if (_initializedPaths.TryAdd(_databasePath, true))
             {
-                // Set before the work, so a failure is not retried by later contexts.
-                _isInitialized = true;
-
+                // Added before the work, so a failure is not retried by later contexts.
                 try
                 {
                     if (File.Exists(_databasePath) == false)
@@ -55,8 +55,8 @@ namespace Simplex.Mobile.Database.Context
         }
 
         /// <summary>
-        /// Any exception from reading the table is taken as a mismatch, including errors unrelated
-        /// to the schema.
+        /// Only SQLite's plain error (such as no such table or column) is taken as a mismatch;
+        /// other errors, such as a locked file, are passed on.
         /// </summary>
         private bool ModelMatchesEntities()
         {
@@ -66,7 +66,7 @@ namespace Simplex.Mobile.Database.Context
                 DatabaseInformations.ToList();
                 return true;
             }
-            catch
+            catch (SqliteException e) when (e.SqliteErrorCode == 1)
             {
                 return false;
             }
