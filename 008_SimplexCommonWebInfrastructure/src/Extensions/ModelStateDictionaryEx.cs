@@ -15,8 +15,9 @@ namespace Simplex.Common.Web.Infrastructure.Extensions
 
         public static AggregateException ToAggregateException(this ModelStateDictionary modelState)
         {
-            // Wraps the exception of every model error in one AggregateException.
-            return new AggregateException(modelState.Values.SelectMany(x => x.Errors).Select(x => x.Exception));
+            // Wraps the exception of every model error, or one made from its message when it has
+            // none, in one AggregateException.
+            return new AggregateException(modelState.Values.SelectMany(x => x.Errors).Select(x => x.Exception ?? new Exception(x.ErrorMessage)));
         }
     }
 }
