@@ -43,14 +43,14 @@ namespace Simplex.Mobile.WebClientModule.Services
         {
             // The client is built per call from the caller's token type and token, with a
             // 30-second timeout.
-            IWebClient webClient = _container.Resolve<IWebClientFactory>().GetClient(tokenType, accessToken,
+            using var webClient = (HttpClient)_container.Resolve<IWebClientFactory>().GetClient(tokenType, accessToken,
                 TimeSpan.FromSeconds(30));
 
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get,
                 "/identity/connect/userInfo");
             // ResponseHeadersRead returns once headers arrive; the body is read only when the
             // status is a success.
-            HttpResponseMessage response =
+            using HttpResponseMessage response =
                 await webClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
             if (response.IsSuccessStatusCode)
             {

@@ -47,9 +47,9 @@ namespace Simplex.Mobile.WebClientModule.Services
         {
             string url = DatabaseInformationApiController.GetDatabaseName();
             // The client comes with the factory's defaults, with no token or extra headers.
-            IWebClient httpClient = _container.Resolve<IWebClientFactory>().GetClient();
+            using var httpClient = (HttpClient)_container.Resolve<IWebClientFactory>().GetClient();
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url);
-            HttpResponseMessage response = await httpClient.SendAsync(request, cancellationToken);
+            using HttpResponseMessage response = await httpClient.SendAsync(request, cancellationToken);
             if (response.IsSuccessStatusCode)
             {
                 IResult<string> myLocationAssignedObject = (await response.Content.ReadAsStringAsync())
@@ -76,9 +76,9 @@ namespace Simplex.Mobile.WebClientModule.Services
         public async System.Threading.Tasks.Task<IResult<DateTime?>> GetLastDeleteDateTime(CancellationToken cancellationToken = default(CancellationToken))
         {
             string url = DatabaseInformationApiController.GetLastDeleteDateTime();
-            IWebClient httpClient = _container.Resolve<IWebClientFactory>().GetClient();
+            using var httpClient = (HttpClient)_container.Resolve<IWebClientFactory>().GetClient();
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url);
-            HttpResponseMessage response = await httpClient.SendAsync(request, cancellationToken);
+            using HttpResponseMessage response = await httpClient.SendAsync(request, cancellationToken);
             if (response.IsSuccessStatusCode)
             {
                 IResult<DateTime?> myLocationAssignedObject = (await response.Content.ReadAsStringAsync())

@@ -29,7 +29,8 @@ namespace Simplex.Mobile.WebClientModule.Services
         /// </summary>
         public async Task PublishAsync<T>(string eventName, T data, CancellationToken cancellationToken)
         {
-            IWebClient client = _httpClientFactory.GetClient();
+            // The factory's client is an HttpClient; it and the response are disposed after the call.
+            using var client = (HttpClient)_httpClientFactory.GetClient();
             // The body has the shape {"eventName": ..., "data": ...} with property names taken
             // from the anonymous type.
             StringContent content = new StringContent(JsonConvert.SerializeObject(new { eventName, data }), Encoding.UTF8, "application/json");
@@ -37,7 +38,7 @@ namespace Simplex.Mobile.WebClientModule.Services
             // StringContent adds.
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "/api/events" ) { Content = content };
-            await client.SendAsync(request, cancellationToken).ConfigureAwait(false);
+            using var response = await client.SendAsync(request, cancellationToken).ConfigureAwait(false);
         }
     }
 }

@@ -168,13 +168,13 @@ namespace Simplex.Mobile.WebClientModule.Services
         public async Task<IResult<bool>> UpdateSensorAsync(ISensor sensor, CancellationToken cancellationToken = default)
         {
             var uri = WebApi.SensorSourceApiController.UpdateSensor();
-            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
+            using var client = (System.Net.Http.HttpClient)_container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
             var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(sensor), System.Text.Encoding.UTF8, "application/json");
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
             var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Put, uri) { Content = content };
             // With ResponseHeadersRead the call returns once the headers arrive. Only the status
             // code is used here, and the body is never read.
-            var response = await client.SendAsync(message, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, cancellationToken);
+            using var response = await client.SendAsync(message, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, cancellationToken);
 
             if (response.IsSuccessStatusCode)
             {
@@ -257,10 +257,10 @@ namespace Simplex.Mobile.WebClientModule.Services
         {
             var uri = WebApi.AddSensorSourceApiController.DeleteSensorPicture(sensorId.ToString());
 
-            var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
+            using var client = (System.Net.Http.HttpClient)_container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
 
             var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Delete, uri);
-            var response = await client.SendAsync(message, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, cancellationToken);
+            using var response = await client.SendAsync(message, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, cancellationToken);
 
             // DELETE success is reported as true. The response body is ignored.
             return response.IsSuccessStatusCode ? new Result<bool>(true) : new Result<bool>(new Exception(response.ReasonPhrase));
