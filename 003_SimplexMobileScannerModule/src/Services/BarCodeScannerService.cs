@@ -66,10 +66,12 @@ namespace Simplex.Mobile.ScannerModule.Services
 
         public async Task StartScanAsync()
         {
-            await Task.Run(() =>
+            // The view and its camera are changed on the UI thread.
+            await Device.InvokeOnMainThreadAsync(() =>
             {
-                // Each start adds another handler, so calling start twice without a stop raises
-                // Recognized twice per barcode.
+                // The handler is removed before it is added, so a second start without a stop
+                // still raises Recognized once per barcode.
+                _scanner.OnScanResult -= OnScanResult;
                 _scanner.OnScanResult += OnScanResult;
                 _scanner.IsScanning = true;
                 _scanner.IsAnalyzing = true;
@@ -87,7 +89,7 @@ namespace Simplex.Mobile.ScannerModule.Services
 
         public async Task StopScanAsync()
         {
-            await Task.Run(() =>
+            await Device.InvokeOnMainThreadAsync(() =>
             {
                 _scanner.IsScanning = false;
                 // Only IsScanning is cleared; IsAnalyzing stays true and is set again on the next
