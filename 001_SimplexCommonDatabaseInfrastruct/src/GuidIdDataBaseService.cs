@@ -413,7 +413,7 @@ namespace Simplex.Common.Database.Infrastructure
             // whole entity is marked for update before its values are copied over.
             if(dbContext.Entry(existingEntity).State == EntityState.Modified)
             {
-                dbContext.Update(entity);
+                dbContext.Update(existingEntity);
             }
 
             // Copies the incoming object's values onto the tracked instance so that
