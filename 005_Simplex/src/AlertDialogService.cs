@@ -75,7 +75,8 @@ public class AlertDialogService
         fragmentTransaction.DisallowAddToBackStack();
         DynamicAlertDialogFragment alertDialogFragment =
             DynamicAlertDialogFragment.Instance(activity, title, textBuilder(TimeSpan.Zero), dismissAction);
-        alertDialogFragment.Show(fragmentManager, FRAGMENT_TAG);
+        // Showing through the transaction commits it, which removes the previous dynamic alert.
+        alertDialogFragment.Show(fragmentTransaction, FRAGMENT_TAG);
 
         var startTime = DateTime.Now;
         // Declared before it is assigned so the callback can stop its own timer.
@@ -109,6 +110,7 @@ public class AlertDialogService
                 activity.RunOnUiThread(() => { alertDialogFragment.SetMessage(textBuilder(intervalFromStart)); });
             }
         }, null, TimeSpan.Zero, updateInterval);
+        alertDialogFragment.Timer = timer;
     }
 
     /// <summary>
@@ -131,8 +133,8 @@ public class AlertDialogService
     }
 
     /// <summary>
-    /// Runs dismissAction on Back key-up and returns true to consume that key. Any other key
-    /// returns false and gets the dialog's default handling.
+    /// Closes the dialog and runs dismissAction on Back key-up, and returns true to consume that
+    /// key. Any other key returns false and gets the dialog's default handling.
     /// </summary>
     private sealed class DialogInterfaceOnKeyListener : Java.Lang.Object, IDialogInterfaceOnKeyListener
     {
@@ -147,7 +149,8 @@ public class AlertDialogService
         {
             if (keyCode == Keycode.Back && e.Action == KeyEventActions.Up)
             {
-                _dismissAction();
+                dialog.Dismiss();
+                _dismissAction?.Invoke();
                 return true;
             }
 
@@ -157,11 +160,13 @@ public class AlertDialogService
 
     /// <summary>
     /// Title and message travel in Arguments, while the context and the dismiss action are held in
-    /// fields.
+    /// fields; a fragment that Android re-creates has neither and uses its activity.
     /// </summary>
     private sealed class DynamicAlertDialogFragment : DialogFragment
     {
         AlertDialog alertDialog;
+        /// <summary>Stopped when the dialog goes away, however it is closed.</summary>
+        internal Timer Timer;
         private readonly Context _context;
         private readonly Action _dismissAction;
 
@@ -176,6 +181,10 @@ public class AlertDialogService
             return frag;
         }
 
+        public DynamicAlertDialogFragment()
+        {
+        }
+
         public DynamicAlertDialogFragment(Context context, Action dismissAction)
         {
             _context = context;
@@ -187,13 +196,19 @@ public class AlertDialogService
         {
             string title = Arguments.GetString("title");
             string message = Arguments.GetString("message");
-            alertDialog = new AlertDialog.Builder(_context)
+            alertDialog = new AlertDialog.Builder(_context ?? Activity)
                 .SetIcon(17301659)
                 .SetTitle(title)
                 .SetMessage(message)
                 .SetOnKeyListener(new DialogInterfaceOnKeyListener(_dismissAction))
                 .Create();
             return alertDialog;
+        }
+
+        public override void OnDismiss(IDialogInterface dialog)
+        {
+            Timer?.Change(Timeout.Infinite, Timeout.Infinite);
+            base.OnDismiss(dialog);
         }
 
         /// <summary>

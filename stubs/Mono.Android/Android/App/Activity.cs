@@ -29,7 +29,9 @@ namespace Android.App
 
         public Intent Intent { get; set; }
         public Window Window { get; } = new Window();
-        public FragmentManager FragmentManager { get; } = new FragmentManager();
+        public FragmentManager FragmentManager { get; }
+
+        public Activity() => FragmentManager = new FragmentManager(this);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }

@@ -102,6 +102,8 @@ namespace Android.App
     public class Fragment : Java.Lang.Object
     {
         public Bundle Arguments { get; set; }
+        /// <summary>The activity the fragment is added to.</summary>
+        public Activity Activity { get; internal set; }
     }
 
     public class DialogFragment : Fragment
@@ -114,17 +116,29 @@ namespace Android.App
         public void Show(FragmentManager manager, string tag) => UiThread.Post(() =>
         {
             _manager = manager;
+            Activity = manager.Activity;
             manager.Added[tag] = this;
             _dialog = OnCreateDialog(null);
             _dialog.DismissListener = new Dismissed(this);
             _dialog.Show();
         });
 
+        /// <summary>Commits the transaction (its removals first), then shows the fragment.</summary>
+        public int Show(FragmentTransaction transaction, string tag)
+        {
+            var id = transaction.Commit();
+            Show(transaction._manager, tag);
+            return id;
+        }
+
         public void Dismiss()
         {
             _dialog?.Dismiss();
             Remove();
         }
+
+        /// <summary>The fragment's dialog went away: the fragment is removed.</summary>
+        public virtual void OnDismiss(IDialogInterface dialog) => Remove();
 
         private void Remove()
         {
@@ -135,13 +149,15 @@ namespace Android.App
         {
             private readonly DialogFragment _fragment;
             public Dismissed(DialogFragment fragment) => _fragment = fragment;
-            public void OnDismiss(IDialogInterface dialog) => _fragment.Remove();
+            public void OnDismiss(IDialogInterface dialog) => _fragment.OnDismiss(dialog);
         }
     }
 
     public class FragmentManager : Java.Lang.Object
     {
         internal readonly Dictionary<string, Fragment> Added = new Dictionary<string, Fragment>();
+        internal readonly Activity Activity;
+        internal FragmentManager(Activity activity) => Activity = activity;
 
         public Fragment FindFragmentByTag(string tag) => Added.TryGetValue(tag, out var f) ? f : null;
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
@@ -150,7 +166,7 @@ namespace Android.App
     /// <summary>Changes take effect only on Commit.</summary>
     public class FragmentTransaction : Java.Lang.Object
     {
-        private readonly FragmentManager _manager;
+        internal readonly FragmentManager _manager;
         private readonly List<Fragment> _removed = new List<Fragment>();
         internal FragmentTransaction(FragmentManager manager) => _manager = manager;
 

@@ -22,6 +22,7 @@ namespace Android.App
     public enum PendingIntentFlags
     {
         OneShot = 0x40000000,
+        Immutable = 0x4000000,
     }
 
     public sealed class PendingIntent : Java.Lang.Object

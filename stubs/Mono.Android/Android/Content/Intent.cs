@@ -62,6 +62,7 @@ namespace Android.Content
 
     public interface IDialogInterface : Runtime.IJavaObject
     {
+        void Dismiss();
     }
 
     public interface IDialogInterfaceOnDismissListener : Runtime.IJavaObject

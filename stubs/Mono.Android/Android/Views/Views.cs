@@ -72,7 +72,9 @@ namespace Android.Views
         public bool Clickable { get; set; }
         public bool LongClickable { get; set; }
         public bool VerticalScrollBarEnabled { get; set; } = true;
+        public int Left { get; set; }
         public int Right { get; set; }
+        public int Width => Right - Left;
         public Drawable Background { get; set; }
 
         public event EventHandler Click;
@@ -158,6 +160,7 @@ namespace Android.Widget
         }
 
         public void AddTextChangedListener(ITextWatcher watcher) => _watchers.Add(watcher);
+        public void RemoveTextChangedListener(ITextWatcher watcher) => _watchers.Remove(watcher);
         public Drawable[] GetCompoundDrawables() => (Drawable[])_compound.Clone();
 
         /// <summary>Resource ids 0 clear a place; other ids get a drawable of its intrinsic size (24 dp at 3x).</summary>

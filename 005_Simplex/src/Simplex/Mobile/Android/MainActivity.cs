@@ -43,10 +43,12 @@ namespace Simplex.Mobile.Android
                                 NfcAdapter.IReaderCallback
     {
         private readonly int PERMISSIONS_REQUEST = 101;
+        private bool _permissionsRequested;
 
         private NfcAdapter _nfcAdapter;
         private INfcDataService _nfcDataService;
         private INfcActivationService _nfcActivationService;
+        private bool _nfcDeactivated;
 
         #region BackCatcher
 
@@ -118,9 +120,10 @@ namespace Simplex.Mobile.Android
                             }
                         }
                         , waitPeriod, TimeSpan.FromMilliseconds(200));
+                    return;
                 }
             }
-            // This is reached on every press that no popup consumed, including the ones that only
+            // This is reached on every press that no popup consumed, except the ones that
             // switched the tab or started the countdown.
             base.OnBackPressed();
         }
@@ -171,10 +174,19 @@ namespace Simplex.Mobile.Android
             GetHashKey(this);
         }
 
+        protected override void OnDestroy()
+        {
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironmentOnUnhandledExceptionRaiser;
+            AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
+            TaskScheduler.UnobservedTaskException -= TaskSchedulerOnUnobservedTaskException;
+            base.OnDestroy();
+        }
+
         #region Nfc Reader
 
         private void OnNfcDeactivated(object sender, EventArgs e)
         {
+            _nfcDeactivated = true;
             _nfcAdapter?.DisableReaderMode(this);
 
         }
@@ -183,6 +195,7 @@ namespace Simplex.Mobile.Android
         {
             // Only NFC-A and NFC-B tags are delivered in reader mode. Keep these flags the same as
             // the ones used in OnResume.
+            _nfcDeactivated = false;
             _nfcAdapter?.EnableReaderMode(
                this,
                this,
@@ -374,11 +387,11 @@ namespace Simplex.Mobile.Android
 
         private string ExtractTextContent(byte[] payload)
         {
-            // The first payload byte is read as the length of the language code that follows it,
-            // and the text starts right after that code. For example, the payload {2, 'e', 'n',
-            // 'H', 'i'} gives the code "en" and the text "Hi".
-            string textEncoding = System.Text.Encoding.UTF8.GetString(payload, 1, Convert.ToInt32(payload[0]));
-            return System.Text.Encoding.UTF8.GetString(payload, 1 + textEncoding.Length, payload.Length - 1 - textEncoding.Length);
+            // The low six bits of the first payload byte are the length of the language code that
+            // follows it, and its high bit marks UTF-16 text; the text starts right after that code.
+            // For example, the payload {2, 'e', 'n', 'H', 'i'} gives the code "en" and the text "Hi".
+            string textEncoding = System.Text.Encoding.UTF8.GetString(payload, 1, payload[0] & 0x3F);
+            return ((payload[0] & 0x80) == 0 ? System.Text.Encoding.UTF8 : System.Text.Encoding.BigEndianUnicode).GetString(payload, 1 + textEncoding.Length, payload.Length - 1 - textEncoding.Length);
         }
         private string ReadTagId(Tag tag)
         {
@@ -404,18 +417,19 @@ namespace Simplex.Mobile.Android
         {
             base.OnPause();
             // Reader mode can only stay active while the activity is in the foreground. It is
-            // turned off on pause and turned on again in OnResume.
+            // turned off on pause and turned on again in OnResume, unless shared code switched it off.
             _nfcAdapter?.DisableReaderMode(this);
         }
 
         protected override void OnResume()
         {
             base.OnResume();
-            // This runs on every resume, so the user is asked again each time for any permission
-            // that is still denied.
+            // This runs on every resume, but the user is asked only once while this activity
+            // lives, so a denial does not bring the request back as the activity resumes.
             CheckAndRequestPermissions();
             StatusBarColorManager.Instance.SetStatusBarColor(Color.FromRgb(0, 70, 135));
-            _nfcAdapter?.EnableReaderMode(
+            if (!_nfcDeactivated)
+                _nfcAdapter?.EnableReaderMode(
                this,
                this,
                NfcReaderFlags.NfcA | NfcReaderFlags.NfcB,
@@ -464,8 +478,11 @@ namespace Simplex.Mobile.Android
                     permissionList.Add(Manifest.Permission.WakeLock);
                 }
                 // If any permissions are needed we request them here
-                if (permissionList.Count > 0)
+                if (permissionList.Count > 0 && !_permissionsRequested)
+                {
+                    _permissionsRequested = true;
                     RequestPermissions(permissionList.ToArray(), PERMISSIONS_REQUEST);
+                }
             }
         }
 

@@ -22,6 +22,7 @@ namespace Simplex.Mobile.Android.Effects
     public class ClearEntryEffect : PlatformEffect
     {
         internal Staff.Effects.ClearEntryEffect CommonClearEntryEffect;
+        OnTextChangedListener _textChangedListener;
         protected override void OnAttached()
         {
             ConfigureControl();
@@ -29,6 +30,10 @@ namespace Simplex.Mobile.Android.Effects
 
         protected override void OnDetached()
         {
+            var editText = (AndroidWidget.EditText)Control;
+            editText.RemoveTextChangedListener(_textChangedListener);
+            editText.FocusChange -= EditText_FocusChange;
+            editText.Click -= EditText_Click;
         }
 
         void ConfigureControl()
@@ -38,9 +43,8 @@ namespace Simplex.Mobile.Android.Effects
             CommonClearEntryEffect = (Staff.Effects.ClearEntryEffect)Element.Effects.FirstOrDefault(e => e is Staff.Effects.ClearEntryEffect);
 
             var editText = (AndroidWidget.EditText)Control;
-            // ConfigureControl runs on every attach, and OnDetached removes nothing, so attaching
-            // again adds more listeners and handlers.
-            editText.AddTextChangedListener(new OnTextChangedListener(editText)
+            // ConfigureControl runs on every attach, and OnDetached removes what it adds.
+            editText.AddTextChangedListener(_textChangedListener = new OnTextChangedListener(editText)
             {
                 CurrentClearEntryEffectListener = CommonClearEntryEffect
             });
@@ -126,9 +130,8 @@ namespace Simplex.Mobile.Android.Effects
 
         public void OnTextChanged(ICharSequence s, int start, int before, int count)
         {
-            // count is the number of characters just inserted, not the length of the text:
-            // deleting one of three characters gives count 0 and hides the icon.
-            if (count == 0)
+            // s is the whole new text, so the icon stays while any text remains.
+            if (string.IsNullOrEmpty(s?.ToString()))
             {
                 _editText.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, 0, 0);
             }
@@ -156,7 +159,7 @@ namespace Simplex.Mobile.Android.Effects
             {
                 if (e.Action == global::Android.Views.MotionEventActions.Up)
                 {
-                    if (entry.Text != null)
+                    if (!string.IsNullOrEmpty(entry.Text))
                     {
                         entry.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, Resource.Drawable.icon_close, 0);
                     }
@@ -164,9 +167,8 @@ namespace Simplex.Mobile.Android.Effects
                     // Index 2 is the right-hand drawable of the left, top, right, bottom array.
                     if (entry.GetCompoundDrawables()[2] != null)
                     {
-                        // Compares the view-relative X with Right, a position in the parent; they
-                        // agree only while the view's Left is 0.
-                        if (e.GetX() >= (entry.Right - entry.GetCompoundDrawables()[2].Bounds.Width()))
+                        // The touch's X is relative to the view, so it is compared with the view's Width.
+                        if (e.GetX() >= (entry.Width - entry.GetCompoundDrawables()[2].Bounds.Width()))
                         {
                             entry.Text = string.Empty;
                             FireClearTextEvent(CurrentClearEntryEffect);

@@ -33,16 +33,21 @@ namespace Simplex.Mobile.Android.Services
             PowerManager.WakeLock wakeLock = powerManager.NewWakeLock(WakeLockFlags.Partial, name);
             wakeLock.Acquire();
             var taskEnded = false;
-            // StartNew with an async lambda returns a Task<Task>, so this await finishes at the
-            // first await inside the action, not when it ends.
+            // StartNew with an async lambda returns a Task<Task>; Unwrap makes this await finish
+            // when the action ends, and rethrow what the action throws.
             await Task.Factory.StartNew(async () =>
             {
-                await action.Invoke();
-                // Release only runs if the action completes; an exception from the action leaves
-                // the lock held and taskEnded false.
-                wakeLock.Release();
-                taskEnded = true;
-            });
+                try
+                {
+                    await action.Invoke();
+                }
+                finally
+                {
+                    // Released whether the action completes or throws.
+                    wakeLock.Release();
+                    taskEnded = true;
+                }
+            }).Unwrap();
             await Task.Factory.StartNew(async () =>
             {
                 var stopwatch = new Stopwatch();
@@ -53,7 +58,7 @@ namespace Simplex.Mobile.Android.Services
                     await Task.Delay(1000);
                 }
                 stopwatch.Stop();
-            });
+            }).Unwrap();
         }
     }
 }

@@ -21,7 +21,6 @@ namespace Xamarin.Tools.SharedServices.NotificationService
         private const string channelId = "default";
         private const string channelName = "Default";
         private const string channelDescription = "The default channel for notifications.";
-        private const int pendingIntentId = 0;
 
         public const string TitleKey = "title";
         public const string MessageKey = "message";
@@ -65,7 +64,9 @@ namespace Xamarin.Tools.SharedServices.NotificationService
             intent.PutExtra(TitleKey, title);
             intent.PutExtra(MessageKey, message);
 
-            var pendingIntent = PendingIntent.GetActivity(Application.Context, pendingIntentId, intent, PendingIntentFlags.OneShot);
+            // The notification's id as request code gives each notification its own pending intent
+            // and extras; Android 12 and newer require the mutability flag.
+            var pendingIntent = PendingIntent.GetActivity(Application.Context, messageId, intent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
 
             var notification = new NotificationCompat.Builder(Application.Context, channelId)
                 .SetContentIntent(pendingIntent)
