@@ -251,8 +251,8 @@ namespace Simplex.Mobile.Services.Data
             {
                 var webClient = _container.Resolve<IWebClientFactory>().GetClient();
                 var requestDatabaseName = DatabaseInformationApiController.GetDatabaseName();
-                var msgDatabaseName = new HttpRequestMessage(HttpMethod.Get, requestDatabaseName);
-                var responseDatabaseName = await webClient.SendAsync(msgDatabaseName, CancellationToken.None);
+                using var msgDatabaseName = new HttpRequestMessage(HttpMethod.Get, requestDatabaseName);
+                using var responseDatabaseName = await webClient.SendAsync(msgDatabaseName, CancellationToken.None);
 
                 return responseDatabaseName.IsSuccessStatusCode;
             }
@@ -321,7 +321,7 @@ namespace Simplex.Mobile.Services.Data
                 }
                 else
                 {
-                    if (dbName.Exception != null)
+                    if (dbName?.Exception != null)
                     {
                         throw dbName.Exception;
                     }

@@ -219,7 +219,7 @@ namespace Simplex.Mobile.Staff.Controls
                 TrueValue = resources["0Double"]
             };
             errorLabel.SetBinding(VisualElement.HeightRequestProperty, new Binding("IsValid", converter: heightConverter));
-            errorLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("Text", converter: new FirstValidationErrorConverter(), source: errorLabel));
+            errorLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("Text", converter: new NullOrEmptyToFalseConverter(), source: errorLabel));
             errorLabel.VerticalOptions = LayoutOptions.End;
 
             errorView.Content = errorLabel;

@@ -25,15 +25,15 @@ namespace Simplex.Mobile.Views.Pages.Controls
 
         private void ListView_OnBindingContextChanged(object sender, EventArgs e)
         {
-            if (!(BindingContext is HomeViewModel homeViewModel))
-                return;
-
-            // Unsubscribe from the previous view model so a replaced context no longer drives this
-            // list.
+            // Unsubscribe from the previous view model so a replaced or cleared context no longer
+            // drives this list.
             if (_homeViewModel != null)
             {
                 _homeViewModel.SensorsFiltered -= HomeViewModelOnSensorsFiltered;
             }
+
+            if (!(BindingContext is HomeViewModel homeViewModel))
+                return;
 
             _homeViewModel = homeViewModel;
             _homeViewModel.SensorsFiltered += HomeViewModelOnSensorsFiltered;
@@ -73,8 +73,11 @@ namespace Simplex.Mobile.Views.Pages.Controls
                     SensorsListView.ScrollTo(selected, ScrollToPosition.MakeVisible, true);
                     
                     // Re-highlights using the last tapped row view, since the row for the selected
-                    // item is not known here.
-                    MarkSelectedSensor(_lastTappedRowView, selected);
+                    // item is not known here; a recycled row now showing another sensor is cleared.
+                    if ((_lastTappedRowView?.BindingContext as SensorObject)?.Id == selected.Id)
+                        MarkSelectedSensor(_lastTappedRowView, selected);
+                    else if (_lastTappedRowView != null)
+                        _lastTappedRowView.BackgroundColor = _lastTappedBackgroundColor;
                 }
             });
         }

@@ -52,8 +52,18 @@ namespace Simplex.Mobile.Views.Pages.Controls
         {
             InitializeComponent();
             _command = ServiceLocator.Container.Resolve<SortDataGridCommand>();
-            // Subscribed here so this header's mark updates whichever header triggered the sort.
-            _command.Executed += CommandOnExecuted;
+        }
+
+        /// <summary>
+        /// Subscribed while the header has a context, so its mark updates whichever header
+        /// triggered the sort, and a header taken out of the list is let go by the shared command.
+        /// </summary>
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            _command.Executed -= CommandOnExecuted;
+            if (BindingContext != null)
+                _command.Executed += CommandOnExecuted;
         }
 
         /// <summary>

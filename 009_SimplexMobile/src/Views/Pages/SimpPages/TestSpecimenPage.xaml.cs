@@ -134,7 +134,7 @@ namespace Simplex.Mobile.Views.Pages.SimpPages
 				return;
 			}
 
-			if (sensorPictureItem.Object.Picture?.Length > 0)
+			if (sensorPictureItem.Object?.Picture?.Length > 0)
 			{
 				Device.BeginInvokeOnMainThread(() =>
 				{
@@ -271,6 +271,7 @@ namespace Simplex.Mobile.Views.Pages.SimpPages
 			{
 				EnablePictureButtons(true);
 				homeVm.SetIsBusy(false);
+				await ((MainPage)Application.Current.MainPage).ProcessCantUpdateSensorImage();
 			}
 		}
 
@@ -324,6 +325,7 @@ namespace Simplex.Mobile.Views.Pages.SimpPages
 			{
 				EnablePictureButtons(true);
 				homeVm.SetIsBusy(false);
+				await ((MainPage)Application.Current.MainPage).ProcessCantUpdateSensorImage();
 			}
 		}
 
@@ -335,7 +337,7 @@ namespace Simplex.Mobile.Views.Pages.SimpPages
 			// buffer, which limits the stream's length to int.MaxValue.
 			stream.Position = 0;
 			var imageData = new byte[stream.Length];
-			await stream.ReadAsync(imageData, 0, (int) stream.Length);
+			await stream.ReadExactlyAsync(imageData, 0, (int) stream.Length);
 
             var sensorPicture = new SensorPicture
 			{
