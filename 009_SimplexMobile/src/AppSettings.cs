@@ -57,6 +57,7 @@ namespace Simplex.Mobile
             if (settings is AppSettings appSettings)
             {
                 LastUpdateTime = appSettings.LastUpdateTime;
+                LastDeleteTime = appSettings.LastDeleteTime;
                 ScanMethod = appSettings.ScanMethod;
 
                 // Null values are skipped so a loaded file without these entries keeps the current
@@ -181,17 +182,18 @@ namespace Simplex.Mobile
         [XmlIgnore]
         public Uri WebServiceAddress
         {
-            // Built from WebServiceAddressString on every read, so the backing field set below is
-            // not what this getter returns; empty text gives null.
+            // Built from WebServiceAddressString on every read, so the setter writes that string
+            // too; empty text gives null.
             get
             {
                 return !string.IsNullOrEmpty(WebServiceAddressString) ? new Uri(WebServiceAddressString) : null;
             }
             set
             {
-                if (_webServiceAddress != value)
+                if (WebServiceAddress != value)
                 {
                     _webServiceAddress = value;
+                    WebServiceAddressString = value?.OriginalString;
                     Device.BeginInvokeOnMainThread(() => OnPropertyChanged(nameof(WebServiceAddress)));
                 }
             }

@@ -58,11 +58,17 @@ namespace Simplex.Mobile.Commands
                     {
                         await _container.Resolve<INavigation>().PushPopupAsync(page);
                     }
+                    else
+                    {
+                        OnPageDisappearing(page, EventArgs.Empty);
+                    }
 
                 }
             }
             catch (Exception exc)
             {
+                // The page is not shown, so its Disappearing never releases background NFC reads.
+                _container.Resolve<HomeViewModel>().ReleaseNFCBackgroundScanning();
             }
             finally
             {

@@ -108,13 +108,17 @@ namespace Simplex.Mobile.Services
             if (_translationStatus != TranslationStatus.None)
                 return new Result();
 
-            _cancellationTokenSource = new CancellationTokenSource();
+            var cancellationTokenSource = _cancellationTokenSource = new CancellationTokenSource();
             _loadingCultureInfo = culture;
             _translationStatus = TranslationStatus.Loading;
 
             var language = culture.Name;
 
-            var result = await _localizationsWebService.GetByLanguageAsync(language, _cancellationTokenSource.Token);
+            var result = await _localizationsWebService.GetByLanguageAsync(language, cancellationTokenSource.Token);
+
+            // A load cancelled for a newer culture leaves the markers and texts to that load.
+            if (cancellationTokenSource.IsCancellationRequested)
+                return result;
 
             // Clears the loading markers whatever the outcome, so the next call is not seen as
             // still loading.
@@ -123,9 +127,9 @@ namespace Simplex.Mobile.Services
 
             if (result.IsSuccessful && result.Object != null)
             {
-                // Every entry must carry a value for this exact culture name, or the indexer
-                // throws and no translation is stored.
-                _translation = result.Object.ToDictionary(x => x.Key, x => x.Value[language]);
+                // An entry without a value for this exact culture name is left out, so its key
+                // falls back to the untranslated text.
+                _translation = result.Object.Where(x => x.Value != null && x.Value.ContainsKey(language)).ToDictionary(x => x.Key, x => x.Value[language]);
 
                 _loadedCultureInfo = culture;
                 _translationStatus = TranslationStatus.Loaded;

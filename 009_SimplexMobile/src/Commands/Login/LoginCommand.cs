@@ -30,7 +30,8 @@ namespace Simplex.Mobile.Commands.Login
             try
             {
                 // If the parameter is not a LoginDialogViewModel, vm is null and the resulting
-                // exception is swallowed.
+                // exception is swallowed; any other failure (e.g. a field left empty) shows as a
+                // failed login.
                 var vm = parameter as LoginDialogViewModel;
                 // Clears a failure flag left by an earlier attempt.
                 vm.LoginFailed = false;
@@ -60,7 +61,8 @@ namespace Simplex.Mobile.Commands.Login
             }
             catch (Exception e)
             {
-                // ignored
+                if (parameter is LoginDialogViewModel vm)
+                    vm.LoginFailed = true;
             }
             finally
             {

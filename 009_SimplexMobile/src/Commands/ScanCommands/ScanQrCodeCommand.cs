@@ -27,8 +27,9 @@ namespace Simplex.Mobile.Commands.ScanCommands
 
         private CancellationTokenSource _ctsTimeoutTimer;
         /// <summary>
-        /// Set when a scan starts and cleared only in Page_Disappearing. CanExecute returns false
-        /// while it is set, so a second scan cannot start over an open popup.
+        /// Set when a scan starts and cleared in Page_Disappearing, or in Execute's catch when the
+        /// scan fails to start. CanExecute returns false while it is set, so a second scan cannot
+        /// start over an open popup.
         /// </summary>
         private bool _isScanning;
         private PopupPage _page;
@@ -67,6 +68,8 @@ namespace Simplex.Mobile.Commands.ScanCommands
             }
             catch (Exception exc)
             {
+                _scanner.Recognized -= OnRecognized;
+                _isScanning = false;
                 _container.Resolve<HomeViewModel>().ReleaseNFCBackgroundScanning();
             }
             finally
@@ -116,6 +119,8 @@ namespace Simplex.Mobile.Commands.ScanCommands
                 await _scanner.StopScanAsync();
                 _page.Disappearing -= Page_Disappearing;
                 _isScanning = false;
+                // Tells bound controls that the command can run again.
+                Enable();
                 // A recognized value takes precedence, and a timeout reports a wrong tag only when
                 // nothing was read.
                 if (_recognized)
@@ -145,10 +150,10 @@ namespace Simplex.Mobile.Commands.ScanCommands
                 // Unsubscribing first keeps a second read in the same scan from publishing again.
                 _scanner.Recognized -= OnRecognized;
                 _recognized = true;
+                _recognizedValue = e.Title;
                 _ctsTimeoutTimer?.Cancel();
                 await _scanner.StopScanAsync();
                 _recognized = true;
-                _recognizedValue = e.Title;
                 await _eventBusService.PublishAsync("sensors.qrcoderecognized.notify", _recognizedValue,
                                                     CancellationToken.None);
             }

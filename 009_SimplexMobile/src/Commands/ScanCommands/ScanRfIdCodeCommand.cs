@@ -138,7 +138,9 @@ namespace Simplex.Mobile.Commands.ScanCommands
                 // Page_Disappearing reads this flag to report a wrong tag once the timeout has
                 // closed the popup.
                 _timerElapsed = true;
-                await _container.Resolve<INavigation>().PopPopupAsync();
+                // On iOS with Available no popup was pushed, so the wrong tag is reported here.
+                if (Device.RuntimePlatform != Device.iOS) await _container.Resolve<INavigation>().PopPopupAsync();
+                else Device.BeginInvokeOnMainThread(async () => await _container.Resolve<MainPage>().ProcessWrongTag());
             }
             catch (Exception exc)
             {
@@ -146,7 +148,8 @@ namespace Simplex.Mobile.Commands.ScanCommands
         }
 
         /// <summary>
-        /// The finally block restores background NFC reads even when a teardown step throws.
+        /// A teardown step that throws is dropped, and the finally block still restores background
+        /// NFC reads.
         /// </summary>
         private async void Page_Disappearing(object sender, EventArgs e)
         {
@@ -165,6 +168,9 @@ namespace Simplex.Mobile.Commands.ScanCommands
                 {
                     await _container.Resolve<MainPage>().ProcessWrongTag();
                 }
+            }
+            catch (Exception exc)
+            {
             }
             finally
             {
@@ -193,10 +199,10 @@ namespace Simplex.Mobile.Commands.ScanCommands
                 Console.WriteLine("OnRecognized");
                 // Unsubscribing first keeps a second read in the same scan from publishing again.
                 _scanner.Recognized -= OnRecognized;
+                _recognizedValue = e.Title;
                 _ctsTimeoutTimer?.Cancel();
                 await _scanner.StopScanAsync();
                 _recognized = true;
-                _recognizedValue = e.Title;
                 await _eventBusService.PublishAsync("sensors.rfidrecognized.notify", _recognizedValue,
                                                     CancellationToken.None);
             }

@@ -6,6 +6,7 @@ namespace Simplex.Mobile.Services.ModelMapper
     using System.Globalization;
     using System.IO;
     using System.Linq;
+    using System.Text.RegularExpressions;
     using Simplex.Common.Entities;
     using Simplex.Common.Interfaces.Models.Sensor;
     using Senticode.Base.Interfaces;
@@ -160,8 +161,8 @@ namespace Simplex.Mobile.Services.ModelMapper
         /// <summary>
         /// Replaces each [Other] in a value with that parameter's value in parentheses, then
         /// evaluates the result. For example, "[A]*2" with A = "3" becomes "(3)*2", which evaluates
-        /// to "6". A reference to itself or to an unknown name brings back the raw value, which
-        /// also stops endless substitution.
+        /// to "6". A reference to itself, to an unknown name or to a parameter whose references
+        /// lead round in a circle brings back the raw value, which also stops endless substitution.
         /// </summary>
         private static string GetCalculatedParameterText(Dictionary<string, string> parameterValueMap, DataTable dataTable, string i18nName, int index)
         {
@@ -173,7 +174,8 @@ namespace Simplex.Mobile.Services.ModelMapper
             while (firstOpenBracketIndex > -1 && firstClosingBracketIndex > -1 && firstOpenBracketIndex < firstClosingBracketIndex)
             {
                 var keyFromOpenBracketToClosingBracket = paramValue.Substring(firstOpenBracketIndex + 1, firstClosingBracketIndex - (firstOpenBracketIndex + 1));
-                if (keyFromOpenBracketToClosingBracket == paramName || !parameterValueMap.ContainsKey(keyFromOpenBracketToClosingBracket))
+                if (keyFromOpenBracketToClosingBracket == paramName || !parameterValueMap.ContainsKey(keyFromOpenBracketToClosingBracket)
+                    || IsInCircle(parameterValueMap, keyFromOpenBracketToClosingBracket, new HashSet<string>()))
                 {
                     paramValue = keyValuePair.Value;
                     break;
@@ -196,6 +198,22 @@ namespace Simplex.Mobile.Services.ModelMapper
                 paramValue = ConvertMeasureRangeToFahrenheit(convertedValue, unitName);
 
             return paramName + "|" + paramValue + "|" + i18nName;
+        }
+
+        /// <summary>
+        /// True when following the [Other] references from this parameter comes back to one
+        /// already on the way, e.g. B = "[C]" and C = "[B]".
+        /// </summary>
+        private static bool IsInCircle(Dictionary<string, string> parameterValueMap, string name, HashSet<string> way)
+        {
+            if (!way.Add(name))
+                return true;
+
+            var inCircle = Regex.Matches(parameterValueMap[name], @"\[([^\]]*)\]")
+                                .Any(m => parameterValueMap.ContainsKey(m.Groups[1].Value) && IsInCircle(parameterValueMap, m.Groups[1].Value, way));
+            way.Remove(name);
+
+            return inCircle;
         }
 
         private static bool MeasureRangeRequiresConversionToFahrenheit(string paramName, string unit)

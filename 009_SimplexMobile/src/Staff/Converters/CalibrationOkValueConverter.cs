@@ -82,10 +82,9 @@ namespace Simplex.Mobile.Staff.Converters
                 return $"{Math.Ceiling(dueInDays)} {ResourceKeys.DaysText.L()}"; 
             }
 
-            // Only when this holds is a month or year count returned; otherwise the method ends
-            // with the overdue message.
-            if (DateTime.Now.Day + (DateTime.DaysInMonth(overdue.Year, overdue.Month) - overdue.Day) >
-                DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month))
+            // Beyond the length of the current month a month or year count is returned, whatever
+            // the days of the month of today and of the due date.
+            if (Math.Ceiling(dueInDays) > DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month))
             {
                 // Months are 30 days: 100 days is about 3.3, shown as "3 months". 400 days is
                 // about 13.3, shown as "1 year". 600 days is 20, and 20 / 12 rounds to "2 years".

@@ -30,13 +30,13 @@ namespace Simplex.Mobile.ViewModels.Abstractions
         /// </summary>
         public string ImagePath
         {
-            // Filled on first read from the current state. While both state paths are null it
-            // stays null, so every read retries and raises PropertyChanged again.
+            // Filled on first read from the current state's path, without raising PropertyChanged,
+            // so a binding that re-reads on the change does not read again and again.
             get
             {
                 if (_imagePath == null)
                 {
-                    SetImagePath();
+                    _imagePath = _isActive ? ImagePathToActiveState : ImagePathToDisabledState;
                 }
 
                 return _imagePath;

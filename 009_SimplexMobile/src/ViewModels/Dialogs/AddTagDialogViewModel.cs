@@ -138,6 +138,14 @@ namespace Simplex.Mobile.ViewModels.Dialogs
                         return;
                     }
 
+                    // With no sensor selected there is nothing to add the tag to.
+                    if (_homeViewModel.SelectedSensor == null)
+                    {
+                        _homeViewModel.SetIsBusy(false);
+
+                        return;
+                    }
+
                     //// Check already existing tag
                     if (_homeViewModel.SelectedSensor.Tags.Any(t => t == TagValue))
                     {
@@ -148,7 +156,7 @@ namespace Simplex.Mobile.ViewModels.Dialogs
                     }
 
                     // The sensor has three tag slots filled in order; when all are full the tag is
-                    // dropped without saving.
+                    // dropped without saving (the popup is closed already).
                     if (string.IsNullOrEmpty(_homeViewModel.TagRFIDBarCodeI))
                     {
                         _homeViewModel.TagRFIDBarCodeI = TagValue;
@@ -163,7 +171,6 @@ namespace Simplex.Mobile.ViewModels.Dialogs
                     }
                     else
                     {
-                        await _container.Resolve<INavigation>().PopPopupAsync(true);
                         _homeViewModel.SetIsBusy(false);
 
                         return;
