@@ -107,15 +107,20 @@ namespace Simplex.Tests
         {
             using var server = new ServerStandIn();
             var home = await SignedIn(server);
+            var busy = false;
+            home.PropertyChanged += (s, e) => busy |= e.PropertyName == nameof(home.IsBusy) && home.IsBusy;
             await Offered(home, "NFC-NEW-7");
-            await Phone.OnUi(() => home.SelectedSensor = null);
+            // The list is filtered down to nothing while the offer is open (as a reload without the sensor does).
+            await Phone.OnUi(() => home.ApplyFilter("NO-SUCH-SENSOR"));
+            Assert.True(await Phone.WaitFor(() => home.SelectedSensor == null));
             await Add();
-            Assert.True(await Phone.WaitFor(() => !home.IsBusy && PopupNavigation.Instance.PopupStack.Count == 0));
+            Assert.True(await Phone.WaitFor(() => busy && !home.IsBusy && PopupNavigation.Instance.PopupStack.Count == 0));
 
+            busy = false;
             await Offered(home, "NFC-NEW-8");
             await Phone.OnUi(() => { home.TagRFIDBarCodeII = "X-2"; home.TagRFIDBarCodeIII = "X-3"; });
             await Add();
-            Assert.True(await Phone.WaitFor(() => !home.IsBusy && PopupNavigation.Instance.PopupStack.Count == 0));
+            Assert.True(await Phone.WaitFor(() => busy && !home.IsBusy && PopupNavigation.Instance.PopupStack.Count == 0));
         }
 
         [Fact]
@@ -143,9 +148,10 @@ namespace Simplex.Tests
             return home;
         }
 
-        /// <summary>TC_Oven_01 selected, a tag that no sensor has held to the phone: the add-tag dialog opens.</summary>
+        /// <summary>The whole list shown and TC_Oven_01 selected, a tag that no sensor has held to the phone: the add-tag dialog opens.</summary>
         private static async Task Offered(HomeViewModel home, string tag)
         {
+            await Phone.OnUi(() => home.ApplyFilter(string.Empty));
             await Phone.OnUi(() => home.SelectedSensor = home.Sensors.Single(s => s.SignalName == "TC_Oven_01"));
             await Program.Send("tag " + tag);
             Assert.True(await Phone.WaitFor(() => PopupNavigation.Instance.PopupStack.Any(p => p is Simplex.Mobile.Views.Pages.Dialogs.AddTagDialog)));
