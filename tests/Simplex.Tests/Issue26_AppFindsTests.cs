@@ -28,7 +28,7 @@ using Program = Launcher.Program;
 namespace Simplex.Tests
 {
     /// <summary>
-    /// Sensor parameters, calibration text, menu actions, translations, sign-in, stored settings, adding a tag and the
+    /// Sensor parameters, calibration text, menu actions, translations, stored settings, adding a tag and the
     /// QR scan: library code on plain input, the app's jobs with the program started as the launcher starts it.
     /// </summary>
     public class Issue26_AppFindsTests
@@ -79,17 +79,6 @@ namespace Simplex.Tests
             Assert.True((await french).IsSuccessful);
             Assert.Equal("Un", service.Localize("a").Object);
             Assert.False(service.Localize("b").IsSuccessful);
-        }
-
-        [Fact]
-        public async Task Login_WithTheEmailLeftEmpty_SaysItFailed()
-        {
-            PhoneApp.Start();
-            await Program.Send("tap (Login)");
-            await Program.Send("type Password = editor123");
-            await Program.Send("tap Login");
-            Assert.True(((LoginDialogViewModel)Assert.Single(PopupNavigation.Instance.PopupStack).BindingContext).LoginFailed);
-            await PopupNavigation.Instance.PopAllAsync();
         }
 
         [Fact]

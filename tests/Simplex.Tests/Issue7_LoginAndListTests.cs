@@ -46,7 +46,7 @@ namespace Simplex.Tests
             var dialog = await OpenLoginDialog();
 
             await LogIn(dialog, "admin", null);
-            Assert.False(dialog.LoginFailed);
+            Assert.True(dialog.LoginFailed);
             Assert.Null(PhoneApp.Resolve<AppSettings>().Token);
 
             await LogIn(dialog, "admin", "wrong");

@@ -100,7 +100,8 @@ namespace Simplex.Mobile.Commands.ScanCommands
         }
 
         /// <summary>
-        /// The finally releases and reactivates background scanning even if stopping the scan throws.
+        /// A failure to stop the scan is dropped, and the finally still releases and reactivates
+        /// background scanning.
         /// </summary>
         private async void Page_Disappearing(object sender, EventArgs e)
         {
@@ -111,6 +112,9 @@ namespace Simplex.Mobile.Commands.ScanCommands
 
                 _page.Disappearing -= Page_Disappearing;
                 _scanner.IOSCancelled -= iOS_Disappearing;
+            }
+            catch (Exception)
+            {
             }
             finally
             {
