@@ -156,7 +156,7 @@ namespace Simplex.Mobile.ViewModels.Dialogs
                     }
 
                     // The sensor has three tag slots filled in order; when all are full the tag is
-                    // dropped without saving (the popup is closed already).
+                    // dropped without saving.
                     if (string.IsNullOrEmpty(_homeViewModel.TagRFIDBarCodeI))
                     {
                         _homeViewModel.TagRFIDBarCodeI = TagValue;
@@ -171,6 +171,9 @@ namespace Simplex.Mobile.ViewModels.Dialogs
                     }
                     else
                     {
+                        // The popup was closed before the checks; it is closed here only if it is still shown.
+                        if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Any(p => p.BindingContext == this))
+                            await _container.Resolve<INavigation>().PopPopupAsync(true);
                         _homeViewModel.SetIsBusy(false);
 
                         return;
