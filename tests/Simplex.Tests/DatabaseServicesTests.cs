@@ -129,7 +129,7 @@ namespace Simplex.Tests
             Assert.IsType<ArgumentNullException>((await service.SaveAsync((Probe)null)).Exception);
         }
 
-        private class TempFileHelper : IFileHelper
+        internal class TempFileHelper : IFileHelper
         {
             private readonly string _dir;
 
@@ -140,7 +140,7 @@ namespace Simplex.Tests
             public string GetAppSettingsPath() => Path.Combine(_dir, "settings.xml");
         }
 
-        private class User : IUserInfo
+        internal class User : IUserInfo
         {
             public Guid Id { get; set; }
         }

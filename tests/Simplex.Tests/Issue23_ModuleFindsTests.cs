@@ -30,12 +30,12 @@ namespace Simplex.Tests
         public async Task LocalDatabase_ASecondUsersFile_GetsItsTablesToo()
         {
             var dir = Directory.CreateTempSubdirectory("simplex-db").FullName;
-            var container = new UnityContainer().RegisterInstance<IFileHelper>(new Files(dir));
+            var container = new UnityContainer().RegisterInstance<IFileHelper>(new DatabaseServicesTests.TempFileHelper(dir));
             MobileDataBaseModuleInitializer.Instance.Initialize(container);
             var service = container.Resolve<IGuidIdDataBaseService<DatabaseInformation>>();
             Assert.True((await service.SaveAsync(new DatabaseInformation { DatabaseName = "A" })).IsSuccessful);
 
-            container.Resolve<IConnectionStringFactory>().SetUser(new User { Id = Guid.NewGuid() });
+            container.Resolve<IConnectionStringFactory>().SetUser(new DatabaseServicesTests.User { Id = Guid.NewGuid() });
             Assert.True((await service.SaveAsync(new DatabaseInformation { DatabaseName = "B" })).IsSuccessful);
             Assert.Equal("B", Assert.Single((await service.GetAsync()).Object).DatabaseName);
         }
@@ -66,22 +66,6 @@ namespace Simplex.Tests
             var closed = Task.Run(async () => { while (await socket.ReceiveAsync(buffer) > 0) { } });
             Assert.Same(closed, await Task.WhenAny(closed, Task.Delay(5000)));
             listener.Stop();
-        }
-
-        private class Files : IFileHelper
-        {
-            private readonly string _dir;
-
-            public Files(string dir) => _dir = dir;
-
-            public string GetDatabasePath(string filename) => Path.Combine(_dir, filename);
-
-            public string GetAppSettingsPath() => Path.Combine(_dir, "settings.xml");
-        }
-
-        private class User : IUserInfo
-        {
-            public Guid Id { get; set; }
         }
     }
 }

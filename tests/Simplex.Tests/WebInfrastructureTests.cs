@@ -97,6 +97,10 @@ namespace Simplex.Tests
 
             public string LastBody { get; private set; }
 
+            public void Dispose()
+            {
+            }
+
             public async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
                 Last = request;

@@ -43,7 +43,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         {
             // The client is built per call from the caller's token type and token, with a
             // 30-second timeout.
-            using var webClient = (HttpClient)_container.Resolve<IWebClientFactory>().GetClient(tokenType, accessToken,
+            using IWebClient webClient = _container.Resolve<IWebClientFactory>().GetClient(tokenType, accessToken,
                 TimeSpan.FromSeconds(30));
 
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get,

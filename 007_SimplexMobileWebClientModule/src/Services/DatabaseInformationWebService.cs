@@ -47,7 +47,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         {
             string url = DatabaseInformationApiController.GetDatabaseName();
             // The client comes with the factory's defaults, with no token or extra headers.
-            using var httpClient = (HttpClient)_container.Resolve<IWebClientFactory>().GetClient();
+            using IWebClient httpClient = _container.Resolve<IWebClientFactory>().GetClient();
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url);
             using HttpResponseMessage response = await httpClient.SendAsync(request, cancellationToken);
             if (response.IsSuccessStatusCode)
@@ -76,7 +76,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         public async System.Threading.Tasks.Task<IResult<DateTime?>> GetLastDeleteDateTime(CancellationToken cancellationToken = default(CancellationToken))
         {
             string url = DatabaseInformationApiController.GetLastDeleteDateTime();
-            using var httpClient = (HttpClient)_container.Resolve<IWebClientFactory>().GetClient();
+            using IWebClient httpClient = _container.Resolve<IWebClientFactory>().GetClient();
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url);
             using HttpResponseMessage response = await httpClient.SendAsync(request, cancellationToken);
             if (response.IsSuccessStatusCode)

@@ -29,8 +29,8 @@ namespace Simplex.Mobile.WebClientModule.Services
         /// </summary>
         public async Task PublishAsync<T>(string eventName, T data, CancellationToken cancellationToken)
         {
-            // The factory's client is an HttpClient; it and the response are disposed after the call.
-            using var client = (HttpClient)_httpClientFactory.GetClient();
+            // The client and the response are disposed after the call.
+            using IWebClient client = _httpClientFactory.GetClient();
             // The body has the shape {"eventName": ..., "data": ...} with property names taken
             // from the anonymous type.
             StringContent content = new StringContent(JsonConvert.SerializeObject(new { eventName, data }), Encoding.UTF8, "application/json");

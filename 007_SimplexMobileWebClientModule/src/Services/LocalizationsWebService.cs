@@ -43,7 +43,7 @@ namespace Simplex.Mobile.WebClientModule.Services
                 HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url);
                 // Null token type, token and timeout leave those to the factory; only the version
                 // header is supplied.
-                using var client = (HttpClient)_webClientFactory.GetClient(null, null, null, _apiVersionHeaders);
+                using var client = _webClientFactory.GetClient(null, null, null, _apiVersionHeaders);
                 using HttpResponseMessage response = await client.SendAsync(request, cancellationToken);
                 JsonSerializer serializer = new JsonSerializer();
 

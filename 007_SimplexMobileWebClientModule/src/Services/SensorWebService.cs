@@ -168,7 +168,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         public async Task<IResult<bool>> UpdateSensorAsync(ISensor sensor, CancellationToken cancellationToken = default)
         {
             var uri = WebApi.SensorSourceApiController.UpdateSensor();
-            using var client = (System.Net.Http.HttpClient)_container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
+            using var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
             var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(sensor), System.Text.Encoding.UTF8, "application/json");
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
             var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Put, uri) { Content = content };
@@ -257,7 +257,7 @@ namespace Simplex.Mobile.WebClientModule.Services
         {
             var uri = WebApi.AddSensorSourceApiController.DeleteSensorPicture(sensorId.ToString());
 
-            using var client = (System.Net.Http.HttpClient)_container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
+            using var client = _container.Resolve<IWebClientFactory>().GetClient(timeout: TimeSpan.FromSeconds(30), additionalHeaders: _apiVersionHeaders);
 
             var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Delete, uri);
             using var response = await client.SendAsync(message, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, cancellationToken);

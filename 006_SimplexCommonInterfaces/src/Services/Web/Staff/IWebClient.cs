@@ -1,10 +1,11 @@
+using System;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 
 namespace Simplex.Common.Interfaces.Services.Web.Staff
 {
-	public interface IWebClient
+	public interface IWebClient : IDisposable
 	{
 		Task<HttpResponseMessage> SendAsync(
 			HttpRequestMessage request,
