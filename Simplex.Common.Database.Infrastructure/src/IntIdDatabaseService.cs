@@ -366,8 +366,7 @@ namespace Simplex.Common.Database.Infrastructure
             {
                 // Failures while building a session are caught here and returned as a failed
                 // result. The caller owns the context and must dispose it.
-                var context = _connectionManager.GetDbContext();
-                return new Result<DbContext>(context);
+                return new Result<DbContext>(_connectionManager.GetDbContext());
             }
             catch (Exception e)
             {
