@@ -66,9 +66,9 @@ namespace Simplex.Mobile.Database.Services.Internal
             // connection.
             return Initialize(() =>
             {
-                var modules = GetDbContext(DbConfig.MainDataBase);
-                _contexts.Add(DbConfig.Default, modules);
-                _contexts.Add(DbConfig.MainDataBase, modules);
+                var context = GetDbContext(DbConfig.MainDataBase);
+                _contexts.Add(DbConfig.Default, context);
+                _contexts.Add(DbConfig.MainDataBase, context);
             });
         }
 
