@@ -66,7 +66,7 @@ namespace Simplex.Mobile.Database.Context
                 DatabaseInformations.ToList();
                 return true;
             }
-            catch (SqliteException e) when (e.SqliteErrorCode == 1)
+            catch (SqliteException e) when (e.SqliteErrorCode == SQLitePCL.raw.SQLITE_ERROR)
             {
                 return false;
             }
