@@ -42,14 +42,12 @@ namespace Simplex.Mobile.ScannerModule.Services
 
             var overlayLayout = new ZXingDefaultOverlay();
 
-            var grid = new Grid
+            View = new Grid
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Children = {_scanner, overlayLayout}
             };
-
-            View = grid;
         });
 
         public override IResult Release() => base.Release(async () =>
@@ -82,9 +80,7 @@ namespace Simplex.Mobile.ScannerModule.Services
         {
             // A null result or null text is reported as an empty string, so subscribers never
             // receive null.
-            var val = result?.Text ?? string.Empty;
-
-            Recognized?.Invoke(this, new ScannerEventArgs(val));
+            Recognized?.Invoke(this, new ScannerEventArgs(result?.Text ?? string.Empty));
         } 
 
         public async Task StopScanAsync()

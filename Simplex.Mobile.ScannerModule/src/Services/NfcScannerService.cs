@@ -112,8 +112,7 @@ namespace Simplex.Mobile.ScannerModule.Services
         {
             if (tagInfo == null)
             {
-                var msg = "No tag found";
-                Recognized?.Invoke(this, new ScannerEventArgs(msg));
+                Recognized?.Invoke(this, new ScannerEventArgs("No tag found"));
                 return;
             }
 
@@ -121,8 +120,7 @@ namespace Simplex.Mobile.ScannerModule.Services
             // and was a message supplied and successfully parsed into NFCNdefMessage.
             if (!tagInfo.IsSupported)
             {
-                var msg = "Unsupported tag (app)";
-                Recognized?.Invoke(this, new ScannerEventArgs(msg));
+                Recognized?.Invoke(this, new ScannerEventArgs("Unsupported tag (app)"));
                 return;
             }
 
