@@ -52,17 +52,17 @@ namespace Simplex.Mobile.WebClientModule.Services
             using HttpResponseMessage response = await httpClient.SendAsync(request, cancellationToken);
             if (response.IsSuccessStatusCode)
             {
-                IResult<string> myLocationAssignedObject = (await response.Content.ReadAsStringAsync())
+                IResult<string> result = (await response.Content.ReadAsStringAsync())
                     .ToObjectResultFromJsonString<string>();
 
-                if (myLocationAssignedObject.IsSuccessful)
+                if (result.IsSuccessful)
                 {
-                    return new Result<string>(myLocationAssignedObject.Object);
+                    return new Result<string>(result.Object);
                 }
 
                 // The body arrived but could not be read as a JSON string, so the parse exception
                 // is passed on.
-                return new Result<string>(myLocationAssignedObject.Exception);
+                return new Result<string>(result.Exception);
             }
 
             // ReasonPhrase may be empty or null, in which case only the exception type tells the
@@ -81,15 +81,15 @@ namespace Simplex.Mobile.WebClientModule.Services
             using HttpResponseMessage response = await httpClient.SendAsync(request, cancellationToken);
             if (response.IsSuccessStatusCode)
             {
-                IResult<DateTime?> myLocationAssignedObject = (await response.Content.ReadAsStringAsync())
+                IResult<DateTime?> result = (await response.Content.ReadAsStringAsync())
                     .ToObjectResultFromJsonString<DateTime?>();
 
-                if (myLocationAssignedObject.IsSuccessful)
+                if (result.IsSuccessful)
                 {
-                    return new Result<DateTime?>(myLocationAssignedObject.Object);
+                    return new Result<DateTime?>(result.Object);
                 }
 
-                return new Result<DateTime?>(myLocationAssignedObject.Exception);
+                return new Result<DateTime?>(result.Exception);
             }
 
             return new Result<DateTime?>(new Exception(response.ReasonPhrase));

@@ -325,12 +325,12 @@ namespace Simplex.Mobile.WebClientModule.Services
             }
 
 
-            var sensorsPictureData = (await response.Content.ReadAsStringAsync())
+            var compatibleModulesData = (await response.Content.ReadAsStringAsync())
                 .ToObjectResultFromJsonString<IEnumerable<CompatibleModulesAndSystems>>();
 
             // On a parse failure the error carries the response's reason phrase, not the parse
             // exception, so the message shows the success status text.
-            if (!sensorsPictureData.IsSuccessful)
+            if (!compatibleModulesData.IsSuccessful)
             {
                 return new Result<Dictionary<Guid, IEnumerable<string>>>(
                     new Exception(response.ReasonPhrase));
@@ -340,7 +340,7 @@ namespace Simplex.Mobile.WebClientModule.Services
 
             // Dictionary.Add throws if the response lists the same SensorId twice, and that
             // exception leaves this method, since it has no catch.
-            foreach (var item in sensorsPictureData.Object!)
+            foreach (var item in compatibleModulesData.Object!)
             {
                 dictionary.Add(item.SensorId,
                     item.ModulesAndSystems.Select(module => module.Name));
