@@ -29,7 +29,7 @@ namespace Simplex.Mobile.WebClientModule.Services
             // Every request from this service sends API version 1.0 in this header.
             _apiVersionHeaders = new Dictionary<string, string>
             {
-                { "Simplex-Sensors-API-Version", "1.0" }
+                { WebServiceConstants.SensorsApiVersionHeaderName, WebServiceConstants.SensorsApiVersion }
             };
         }
 

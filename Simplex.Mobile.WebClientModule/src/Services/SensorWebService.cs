@@ -44,7 +44,7 @@ namespace Simplex.Mobile.WebClientModule.Services
             // version 1.0 to the server.
             _apiVersionHeaders = new Dictionary<string, string>
             {
-                { "Simplex-Sensors-API-Version", "1.0" }
+                { WebServiceConstants.SensorsApiVersionHeaderName, WebServiceConstants.SensorsApiVersion }
             };
         }
 
