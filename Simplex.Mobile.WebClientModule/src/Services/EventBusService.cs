@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Simplex.Common.Interfaces.Services.Web.Staff;
+using Simplex.Common.Web.Infrastructure.API;
 
 namespace Simplex.Mobile.WebClientModule.Services
 {
@@ -37,7 +38,7 @@ namespace Simplex.Mobile.WebClientModule.Services
             // Replaces the content type set above, dropping the "charset=utf-8" parameter that
             // StringContent adds.
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "/api/events" ) { Content = content };
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, EventsApi.Events) { Content = content };
             using var response = await client.SendAsync(request, cancellationToken).ConfigureAwait(false);
         }
     }
