@@ -40,10 +40,10 @@ namespace Simplex.Common.Web.Infrastructure.API.Controllers
             // Must run first, because the token request needs token_endpoint from the discovery
             // document.
             await ReadConfiguration(cancellationToken);
-            var configDictionary = await RetrieveAccessToken(login, password, cancellationToken);
+            var tokenDictionary = await RetrieveAccessToken(login, password, cancellationToken);
 
             // Throws KeyNotFoundException if the response lacks token_type or access_token.
-            return (configDictionary["token_type"], configDictionary["access_token"]);
+            return (tokenDictionary["token_type"], tokenDictionary["access_token"]);
         }
 
         /// <summary>
@@ -53,8 +53,8 @@ namespace Simplex.Common.Web.Infrastructure.API.Controllers
         private async Task ReadConfiguration(CancellationToken token)
         {
             // Discovery goes through the same web client as other calls, so its path is relative.
-            var v = WebApi.AuthenticateApiController.OpenIdConfig();
-            var request = new HttpRequestMessage(HttpMethod.Get, v);
+            var url = WebApi.AuthenticateApiController.OpenIdConfig();
+            var request = new HttpRequestMessage(HttpMethod.Get, url);
             var response = await _webClient.SendAsync(request, token);
             if (response.IsSuccessStatusCode)
             {
@@ -79,7 +79,7 @@ namespace Simplex.Common.Web.Infrastructure.API.Controllers
         /// <returns>Authenticate information</returns>
         private async Task<IDictionary<string, string>> RetrieveAccessToken(string login, string password, CancellationToken token)
         {
-            IDictionary<string, string> configDictionary = null;
+            IDictionary<string, string> tokenDictionary = null;
             // With no discovery loaded this returns null instead of sending a request.
             if (_config != null)
             {
@@ -97,7 +97,7 @@ namespace Simplex.Common.Web.Infrastructure.API.Controllers
                 if (response.IsSuccessStatusCode)
                 {
                     var responseResult = await response.Content.ReadAsStringAsync();
-                    configDictionary = JsonToDictionary(responseResult);
+                    tokenDictionary = JsonToDictionary(responseResult);
                 }
                 else
                 {
@@ -105,7 +105,7 @@ namespace Simplex.Common.Web.Infrastructure.API.Controllers
                 }
             }
 
-            return configDictionary;
+            return tokenDictionary;
         }
 
         /// <summary>
