@@ -59,8 +59,7 @@ namespace Simplex.Common.Web.Infrastructure.API.Controllers
             if (response.IsSuccessStatusCode)
             {
                 var responseResult = await response.Content.ReadAsStringAsync();
-                var dictionary = JsonToDictionary(responseResult);
-                _config = dictionary;
+                _config = JsonToDictionary(responseResult);
             }
             else
             {
