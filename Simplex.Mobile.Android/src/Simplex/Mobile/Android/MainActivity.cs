@@ -150,9 +150,7 @@ namespace Simplex.Mobile.Android
             global::ZXing.Net.Mobile.Forms.Android.Platform.Init();
             CrossNFC.Init(this);
 
-            var platformInitializer = AndroidInitializer.Instance as IPlatformInitializer;
-
-            LoadApplication(new App(platformInitializer as IPlatformInitializer));
+            LoadApplication(new App(AndroidInitializer.Instance));
 
             AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironmentOnUnhandledExceptionRaiser;
             AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
