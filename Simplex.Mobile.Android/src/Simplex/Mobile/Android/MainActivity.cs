@@ -388,8 +388,8 @@ namespace Simplex.Mobile.Android
             // The low six bits of the first payload byte are the length of the language code that
             // follows it, and its high bit marks UTF-16 text; the text starts right after that code.
             // For example, the payload {2, 'e', 'n', 'H', 'i'} gives the code "en" and the text "Hi".
-            string textEncoding = System.Text.Encoding.UTF8.GetString(payload, 1, payload[0] & 0x3F);
-            return ((payload[0] & 0x80) == 0 ? System.Text.Encoding.UTF8 : System.Text.Encoding.BigEndianUnicode).GetString(payload, 1 + textEncoding.Length, payload.Length - 1 - textEncoding.Length);
+            string languageCode = System.Text.Encoding.UTF8.GetString(payload, 1, payload[0] & 0x3F);
+            return ((payload[0] & 0x80) == 0 ? System.Text.Encoding.UTF8 : System.Text.Encoding.BigEndianUnicode).GetString(payload, 1 + languageCode.Length, payload.Length - 1 - languageCode.Length);
         }
         private string ReadTagId(Tag tag)
         {
