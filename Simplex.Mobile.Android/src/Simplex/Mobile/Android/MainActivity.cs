@@ -89,10 +89,10 @@ namespace Simplex.Mobile.Android
 
             if (!CanBack)
             {
-                var tabsCheck = UnityContainerExtensions.Resolve<TabBarRegion>(global::Xamarin.Forms.DependencyService.Resolve<IUnityContainer>());
-                if (tabsCheck.SelectedPage != TabPageKind.Main)
+                var tabBarRegion = UnityContainerExtensions.Resolve<TabBarRegion>(global::Xamarin.Forms.DependencyService.Resolve<IUnityContainer>());
+                if (tabBarRegion.SelectedPage != TabPageKind.Main)
                 {
-                    tabsCheck.SelectedPage = TabPageKind.Main;
+                    tabBarRegion.SelectedPage = TabPageKind.Main;
                     return;
                 }
                 if (!LastBackPress.HasValue)
