@@ -12,8 +12,6 @@ using Unity;
 
 namespace Simplex.Mobile.Android.Services
 {
-    using Simplex.Common.Interfaces.Services.Core;
-
     /// <summary>
     /// Registers itself in the container on construction, so building one instance is enough to
     /// make it resolvable as IBackgroundService.

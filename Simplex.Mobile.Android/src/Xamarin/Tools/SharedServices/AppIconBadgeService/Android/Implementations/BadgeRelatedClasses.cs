@@ -50,7 +50,6 @@ namespace Xamarin.Tools.SharedServices.AppIconBadgeService.Android.Implementatio
 namespace Xamarin.Tools.SharedServices.AppIconBadgeService.Android.Implementations
 {
     using global::Android.Content;
-    using Xamarin.Tools.SharedServices.AppIconBadgeService.Android.Implementations;
 
     /// <summary>
     /// Reuses DefaultBadge's intent and adds one extra for the Asus launcher.
