@@ -89,10 +89,10 @@ namespace Simplex.Mobile.Android
 
             if (!CanBack)
             {
-                var tabsCheck = UnityContainerExtensions.Resolve<TabBarRegion>(global::Xamarin.Forms.DependencyService.Resolve<IUnityContainer>());
-                if (tabsCheck.SelectedPage != TabPageKind.Main)
+                var tabBarRegion = UnityContainerExtensions.Resolve<TabBarRegion>(global::Xamarin.Forms.DependencyService.Resolve<IUnityContainer>());
+                if (tabBarRegion.SelectedPage != TabPageKind.Main)
                 {
-                    tabsCheck.SelectedPage = TabPageKind.Main;
+                    tabBarRegion.SelectedPage = TabPageKind.Main;
                     return;
                 }
                 if (!LastBackPress.HasValue)
@@ -150,9 +150,7 @@ namespace Simplex.Mobile.Android
             global::ZXing.Net.Mobile.Forms.Android.Platform.Init();
             CrossNFC.Init(this);
 
-            var platformInitializer = AndroidInitializer.Instance as IPlatformInitializer;
-
-            LoadApplication(new App(platformInitializer as IPlatformInitializer));
+            LoadApplication(new App(AndroidInitializer.Instance));
 
             AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironmentOnUnhandledExceptionRaiser;
             AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
@@ -390,8 +388,8 @@ namespace Simplex.Mobile.Android
             // The low six bits of the first payload byte are the length of the language code that
             // follows it, and its high bit marks UTF-16 text; the text starts right after that code.
             // For example, the payload {2, 'e', 'n', 'H', 'i'} gives the code "en" and the text "Hi".
-            string textEncoding = System.Text.Encoding.UTF8.GetString(payload, 1, payload[0] & 0x3F);
-            return ((payload[0] & 0x80) == 0 ? System.Text.Encoding.UTF8 : System.Text.Encoding.BigEndianUnicode).GetString(payload, 1 + textEncoding.Length, payload.Length - 1 - textEncoding.Length);
+            string languageCode = System.Text.Encoding.UTF8.GetString(payload, 1, payload[0] & 0x3F);
+            return ((payload[0] & 0x80) == 0 ? System.Text.Encoding.UTF8 : System.Text.Encoding.BigEndianUnicode).GetString(payload, 1 + languageCode.Length, payload.Length - 1 - languageCode.Length);
         }
         private string ReadTagId(Tag tag)
         {
