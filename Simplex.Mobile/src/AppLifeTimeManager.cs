@@ -90,11 +90,11 @@ namespace Simplex.Mobile
 
         private void InitializeScanners()
         {
-            var q = Container.Resolve<IBarCodeScannerService<View>>().Initialize();
-            var n = Container.Resolve<INfcScannerService>().Initialize();
+            var qrResult = Container.Resolve<IBarCodeScannerService<View>>().Initialize();
+            var nfcResult = Container.Resolve<INfcScannerService>().Initialize();
             // A scanner whose Initialize fails is marked unavailable instead of stopping startup.
-            AppSettings.IsAvailableQrScan = q.IsSuccessful;
-            AppSettings.IsAvailableNfcScan = n.IsSuccessful;
+            AppSettings.IsAvailableQrScan = qrResult.IsSuccessful;
+            AppSettings.IsAvailableNfcScan = nfcResult.IsSuccessful;
         }
         
         private void InitializeAppCenter()

@@ -13,18 +13,18 @@ namespace Simplex.Mobile.Staff.Helpers
 
             // Converts pixels to device-independent units. For example, 1080 px at density 3 gives
             // 360: Normal on Android, Small on iOS.
-            var calculate = width / DeviceDisplay.MainDisplayInfo.Density;
+            var widthInUnits = width / DeviceDisplay.MainDisplayInfo.Density;
 
             switch (Device.RuntimePlatform)
             {
                 case Device.iOS:
                     // iOS: below 370 is Small, 370 up to but not including 414 is Normal, 414 and
                     // above is Big.
-                    if (calculate >= 370 && calculate < 414)
+                    if (widthInUnits >= 370 && widthInUnits < 414)
                     {
                         return PhoneSize.Normal;
                     }
-                    else if (calculate < 370)
+                    else if (widthInUnits < 370)
                     {
                         return PhoneSize.Small;
                     }
@@ -35,11 +35,11 @@ namespace Simplex.Mobile.Staff.Helpers
                 case Device.Android:
                     // Android: below 360 is Small, 360 up to but not including 420 is Normal, 420
                     // and above is Big.
-                    if (calculate >= 360 && calculate < 420)
+                    if (widthInUnits >= 360 && widthInUnits < 420)
                     {
                         return PhoneSize.Normal;
                     }
-                    else if (calculate < 360)
+                    else if (widthInUnits < 360)
                     {
                         return PhoneSize.Small;
                     }
