@@ -34,19 +34,19 @@ namespace Simplex.Mobile.Commands.Login
             try
             {
                 // The steps stop at the first exception. If logout throws, the dialog stays open.
-                var _modelController = _container.Resolve<ModelController>();
+                var modelController = _container.Resolve<ModelController>();
                 // Replacing with an empty sequence removes every stored sensor. It runs while still
                 // logged in, as the model controller replaces its list only then.
-                await _modelController.ReplaceAllObjectsAsync<Sensor>(Enumerable.Empty<Sensor>());
+                await modelController.ReplaceAllObjectsAsync<Sensor>(Enumerable.Empty<Sensor>());
 
-                var _authService = _container.Resolve<IAuthenticationService>();
-                await _authService.Logout();
+                var authService = _container.Resolve<IAuthenticationService>();
+                await authService.Logout();
 
-                var _homeViewModel = _container.Resolve<ViewModels.HomeViewModel>();
+                var homeViewModel = _container.Resolve<ViewModels.HomeViewModel>();
                 // Clears the in-memory list shown on the home screen, separately from storage.
-                _homeViewModel.ClearSensors();
+                homeViewModel.ClearSensors();
 
-                _homeViewModel.AppCommands.CloseDialogCommand.Execute(null);
+                homeViewModel.AppCommands.CloseDialogCommand.Execute(null);
             }
             catch (Exception e)
             {
