@@ -61,7 +61,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
                     homeVm.DeactivateNfcBackgroundScanning();
 
                     _page = _container.Resolve<DialogFactory>().ComposeDialog<RfIdScannerDialogViewModel>();
-                    var confirmVm = _page.BindingContext as RfIdScannerDialogViewModel;
+                    var scannerVm = _page.BindingContext as RfIdScannerDialogViewModel;
 
                     _page.Disappearing += Page_Disappearing;
 
@@ -70,21 +70,21 @@ namespace Simplex.Mobile.Commands.ScanCommands
                     {
                         case NfcStatus.Unsupported:
                         {
-                            if (confirmVm != null)
-                                confirmVm.RfidMessage =
+                            if (scannerVm != null)
+                                scannerVm.RfidMessage =
                                     LocalizeCodeExtension.L(ResourceKeys.NfcNotSupportedMessage);
                             break;
                         }
                         case NfcStatus.Disabled:
                         {
-                            if (confirmVm != null)
-                                confirmVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcDisabledMessage);
+                            if (scannerVm != null)
+                                scannerVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcDisabledMessage);
                             break;
                         }
                         case NfcStatus.Available:
                         {
-                            if (confirmVm != null)
-                                confirmVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcOkMessage);
+                            if (scannerVm != null)
+                                scannerVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcOkMessage);
                             break;
                         }
                     }

@@ -300,14 +300,14 @@ namespace Simplex.Mobile.Services.Data
         {
             try
             {
-                var dbName = await _databaseInformationWebService.GetDatabaseNameAsync();
-                if (dbName != null)
+                var dbNameResult = await _databaseInformationWebService.GetDatabaseNameAsync();
+                if (dbNameResult != null)
                 {
-                    if (dbName.IsSuccessful)
+                    if (dbNameResult.IsSuccessful)
                     {
-                        if (!string.IsNullOrEmpty(dbName.Object))
+                        if (!string.IsNullOrEmpty(dbNameResult.Object))
                         {
-                            _container.Resolve<HomeViewModel>().SelectedDatabase = dbName.Object;
+                            _container.Resolve<HomeViewModel>().SelectedDatabase = dbNameResult.Object;
                         }
                         else
                         {
@@ -316,14 +316,14 @@ namespace Simplex.Mobile.Services.Data
                     }
                     else
                     {
-                        throw dbName.Exception;
+                        throw dbNameResult.Exception;
                     }
                 }
                 else
                 {
-                    if (dbName?.Exception != null)
+                    if (dbNameResult?.Exception != null)
                     {
-                        throw dbName.Exception;
+                        throw dbNameResult.Exception;
                     }
                     throw new HttpRequestException("Unable to load data.");
                 }
