@@ -25,7 +25,7 @@ namespace Simplex.Mobile.Commands.LifeCircle
 
             try
             {
-                var res = await CommandHelper.AssertInternetConnection();
+                await CommandHelper.AssertInternetConnection();
             }
             catch (Exception e)
             {

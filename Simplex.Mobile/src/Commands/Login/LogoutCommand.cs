@@ -39,8 +39,7 @@ namespace Simplex.Mobile.Commands.Login
                 // logged in, as the model controller replaces its list only then.
                 await modelController.ReplaceAllObjectsAsync<Sensor>(Enumerable.Empty<Sensor>());
 
-                var authService = _container.Resolve<IAuthenticationService>();
-                await authService.Logout();
+                await _container.Resolve<IAuthenticationService>().Logout();
 
                 var homeViewModel = _container.Resolve<ViewModels.HomeViewModel>();
                 // Clears the in-memory list shown on the home screen, separately from storage.

@@ -125,8 +125,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
                 // nothing was read.
                 if (_recognized)
                 {
-                    HomeViewModel homeVm = _container.Resolve<HomeViewModel>();
-                    homeVm.ApplyFilterWithTagAdding(_recognizedValue);
+                    _container.Resolve<HomeViewModel>().ApplyFilterWithTagAdding(_recognizedValue);
                 }
                 else if (_timerElapsed)
                 {

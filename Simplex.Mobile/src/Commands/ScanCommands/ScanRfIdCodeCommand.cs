@@ -106,7 +106,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
                     _ctsTimeoutTimer = new CancellationTokenSource();
                     // The token is read once when the task starts and then passed in, so the wait
                     // never reads the field again.
-                    var task = Task.Run(async () => { await StartTimerAsync(_ctsTimeoutTimer.Token); });
+                    _ = Task.Run(async () => { await StartTimerAsync(_ctsTimeoutTimer.Token); });
                 }
 
                 await _scanner.StartScanAsync();
@@ -222,8 +222,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
                     // settled, and applies _recognizedValue as it stands then.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        HomeViewModel homeVm = _container.Resolve<HomeViewModel>();
-                        homeVm.ApplyFilterWithTagAdding(_recognizedValue);
+                        _container.Resolve<HomeViewModel>().ApplyFilterWithTagAdding(_recognizedValue);
                     });
                 });
             }

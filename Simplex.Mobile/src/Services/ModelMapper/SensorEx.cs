@@ -151,8 +151,7 @@ namespace Simplex.Mobile.Services.ModelMapper
             // matches names[i].
             for (var i = 0; i < parameterMap.Count; i++)
             {
-                var calculatedValue = GetCalculatedParameterText(parameterMap, dataTable, names[i], i);
-                result.Add(calculatedValue);
+                result.Add(GetCalculatedParameterText(parameterMap, dataTable, names[i], i));
             }
 
             return result;

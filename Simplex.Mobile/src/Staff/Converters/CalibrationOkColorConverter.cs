@@ -26,8 +26,7 @@ namespace Simplex.Mobile.Staff.Converters
                 return ValueUnknownColor;
             }
 
-            CalibrationOkValueConverter converter = new CalibrationOkValueConverter();
-            object                      result    = converter.Convert(value, targetType, parameter, culture);
+            object result = new CalibrationOkValueConverter().Convert(value, targetType, parameter, culture);
 
             // Only the no-data and overdue texts give the No colour. Any remaining-time text gives
             // the Yes colour.
