@@ -32,7 +32,7 @@ namespace Simplex.Mobile.Staff.Converters
             // the Yes colour.
             return result.ToString() == ResourceKeys.NoCalibrationDataMessage.L() ||
                    result.ToString() == ResourceKeys.CalibrationOverdueMessage.L()
-                ? (object) ValueNoColor
+                ? ValueNoColor
                 : ValueYesColor;
         }
 
