@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
 using Simplex.Common.Interfaces.Services.Data;
@@ -16,7 +15,7 @@ namespace Simplex.Mobile
         {
             if(url.Contains("?"))
             {
-                var parseQueryString = HttpUtility.ParseQueryString(url.Substring(new[] { 0, url.IndexOf('?') }.Max()));
+                var parseQueryString = HttpUtility.ParseQueryString(url.Substring(url.IndexOf('?')));
                 var accessToken = parseQueryString.Get("access_token");
                 var tokenType = parseQueryString.Get("token_type");
                 await DependencyService.Resolve<IAuthenticationService>().Login(tokenType, accessToken);
