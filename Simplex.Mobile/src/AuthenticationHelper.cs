@@ -15,9 +15,9 @@ namespace Simplex.Mobile
         {
             if(url.Contains("?"))
             {
-                var parseQueryString = HttpUtility.ParseQueryString(url.Substring(url.IndexOf('?')));
-                var accessToken = parseQueryString.Get("access_token");
-                var tokenType = parseQueryString.Get("token_type");
+                var queryParameters = HttpUtility.ParseQueryString(url.Substring(url.IndexOf('?')));
+                var accessToken = queryParameters.Get("access_token");
+                var tokenType = queryParameters.Get("token_type");
                 await DependencyService.Resolve<IAuthenticationService>().Login(tokenType, accessToken);
             }
         }
