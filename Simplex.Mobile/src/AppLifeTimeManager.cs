@@ -106,7 +106,7 @@ namespace Simplex.Mobile
             try
             {
                 ConfigurationManager.Initialise(GetType().Assembly
-                    .GetManifestResourceStream("Simplex.Mobile.Configuration.release.app.config"));
+                    .GetManifestResourceStream(AppSettings.CONFIG_FILE));
                 // Null means no saved language, while an empty string is kept as set; the address
                 // below is filled for both null and empty.
                 if (AppSettings.Language == null)
