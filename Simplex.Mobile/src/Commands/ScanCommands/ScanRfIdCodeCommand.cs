@@ -61,7 +61,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
                     homeVm.DeactivateNfcBackgroundScanning();
 
                     _page = _container.Resolve<DialogFactory>().ComposeDialog<RfIdScannerDialogViewModel>();
-                    var confirmVm = _page.BindingContext as RfIdScannerDialogViewModel;
+                    var scannerVm = _page.BindingContext as RfIdScannerDialogViewModel;
 
                     _page.Disappearing += Page_Disappearing;
 
@@ -70,21 +70,21 @@ namespace Simplex.Mobile.Commands.ScanCommands
                     {
                         case NfcStatus.Unsupported:
                         {
-                            if (confirmVm != null)
-                                confirmVm.RfidMessage =
+                            if (scannerVm != null)
+                                scannerVm.RfidMessage =
                                     LocalizeCodeExtension.L(ResourceKeys.NfcNotSupportedMessage);
                             break;
                         }
                         case NfcStatus.Disabled:
                         {
-                            if (confirmVm != null)
-                                confirmVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcDisabledMessage);
+                            if (scannerVm != null)
+                                scannerVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcDisabledMessage);
                             break;
                         }
                         case NfcStatus.Available:
                         {
-                            if (confirmVm != null)
-                                confirmVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcOkMessage);
+                            if (scannerVm != null)
+                                scannerVm.RfidMessage = LocalizeCodeExtension.L(ResourceKeys.NfcOkMessage);
                             break;
                         }
                     }
@@ -106,7 +106,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
                     _ctsTimeoutTimer = new CancellationTokenSource();
                     // The token is read once when the task starts and then passed in, so the wait
                     // never reads the field again.
-                    var task = Task.Run(async () => { await StartTimerAsync(_ctsTimeoutTimer.Token); });
+                    _ = Task.Run(async () => { await StartTimerAsync(_ctsTimeoutTimer.Token); });
                 }
 
                 await _scanner.StartScanAsync();
@@ -222,8 +222,7 @@ namespace Simplex.Mobile.Commands.ScanCommands
                     // settled, and applies _recognizedValue as it stands then.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        HomeViewModel homeVm = _container.Resolve<HomeViewModel>();
-                        homeVm.ApplyFilterWithTagAdding(_recognizedValue);
+                        _container.Resolve<HomeViewModel>().ApplyFilterWithTagAdding(_recognizedValue);
                     });
                 });
             }
