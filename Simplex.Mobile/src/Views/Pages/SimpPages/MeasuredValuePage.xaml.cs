@@ -13,7 +13,7 @@ namespace Simplex.Mobile.Views.Pages.SimpPages
             InitializeComponent();
         }
 
-        private void SensorInformationPage_BindingContextChanged(object sender, System.EventArgs e)
+        private void MeasuredValuePage_BindingContextChanged(object sender, System.EventArgs e)
         {
             if (BindingContext != null)
             {
