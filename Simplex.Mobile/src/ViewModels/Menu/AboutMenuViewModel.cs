@@ -71,8 +71,8 @@ namespace Simplex.Mobile.ViewModels.Menu
                 {
                     using (var streamReader = new StreamReader(resource))
                     {
-                        string json = streamReader.ReadToEnd();
-                        WebViewSource = new HtmlWebViewSource { Html = json };
+                        string html = streamReader.ReadToEnd();
+                        WebViewSource = new HtmlWebViewSource { Html = html };
                     }
                 }
             }
