@@ -26,7 +26,7 @@ namespace Simplex.Mobile.ViewModels.Dialogs
         public override async Task OnInitializedAsync(object sender, ViewBaseEventArgs eventArgs)
         {
             await base.OnInitializedAsync(sender, eventArgs);
-            _scannerService = Container.Resolve<IBarCodeScannerService<View>>() as IBarCodeScannerService<View>;
+            _scannerService = Container.Resolve<IBarCodeScannerService<View>>();
             // The scanner view is created once per view model; later initializations reuse it.
             if (Scanner == null)
             {

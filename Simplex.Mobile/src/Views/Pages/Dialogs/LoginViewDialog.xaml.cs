@@ -36,7 +36,7 @@ namespace Simplex.Mobile.Views.Pages.Dialogs {
 				return;
 			}
 
-			(this.BindingContext as LoginDialogViewModel)?.AppCommands.LoginCommand.Execute (vm);
+			vm.AppCommands.LoginCommand.Execute (vm);
 		}
 
 		/// <summary>
