@@ -23,8 +23,7 @@ namespace Simplex.Mobile.Resources
             const string chineseTW = "zh-Hant";
             const string japanese = "ja";
             // English is listed first among the supported cultures.
-            var ci = new CultureInfo(english);
-            var supportedCultures = new[] { ci, new CultureInfo(german), new CultureInfo(french), new CultureInfo(chinese), new CultureInfo(chineseTW), new CultureInfo(japanese)};
+            var supportedCultures = new[] { new CultureInfo(english), new CultureInfo(german), new CultureInfo(french), new CultureInfo(chinese), new CultureInfo(chineseTW), new CultureInfo(japanese)};
             LocalizeBase.Init(supportedCultures);
 
             ResourceManagerInitialize(container);

@@ -99,9 +99,7 @@ namespace Simplex.Mobile.ViewModels.Dialogs
                     // page.
                     await _container.Resolve<INavigation>().PopPopupAsync(true);
 
-                    bool checkConnection = await _container.Resolve<SensorDataSourceScheduler>().CheckConnection();
-
-                    if (!checkConnection)
+                    if (!await _container.Resolve<SensorDataSourceScheduler>().CheckConnection())
                     {
                         await ((MainPage)App.Current.MainPage).ProcessNoConnection();
                         _homeViewModel.SetIsBusy(false);

@@ -74,8 +74,7 @@ namespace Simplex.Mobile.Views.Pages.Controls
                 homeVm.SetIsBusy(true);
 
                 // Busy is set before the check, so every early return must clear it again.
-                var connection = await ServiceLocator.Container.Resolve<SensorDataSourceScheduler>().CheckConnection();
-                if (!connection)
+                if (!await ServiceLocator.Container.Resolve<SensorDataSourceScheduler>().CheckConnection())
                 {
                     var page = (MainPage) Application.Current.MainPage;
                     await page.ProcessNoConnection();
