@@ -24,12 +24,12 @@ namespace Simplex.Mobile.Views.Regions
         /// OneWay: the view only reads the selected tab and never pushes it back. Unset, it holds
         /// the enum's default value.
         /// </summary>
-        public readonly static Xamarin.Forms.BindableProperty SelectedPageProperty = Xamarin.Forms.BindableProperty.Create(
+        public readonly static BindableProperty SelectedPageProperty = BindableProperty.Create(
             nameof(SelectedPage),
-            typeof(Simplex.Common.Interfaces.Enums.TabPageKind),
+            typeof(TabPageKind),
             typeof(TabBarRegion),
-            default(Simplex.Common.Interfaces.Enums.TabPageKind),
-            Xamarin.Forms.BindingMode.OneWay);
+            default(TabPageKind),
+            BindingMode.OneWay);
 
         public TabPageKind SelectedPage
         {

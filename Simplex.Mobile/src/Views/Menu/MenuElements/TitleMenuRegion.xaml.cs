@@ -1,9 +1,13 @@
 #pragma warning disable CS1591
 
+using Simplex.Mobile.Commands.Navigation;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace Simplex.Mobile.Views.Menu.MenuElements
 {
-	[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class TitleMenuRegion : global::Xamarin.Forms.ContentView
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class TitleMenuRegion : ContentView
 	{
 		/// <summary>
 		/// Binding wiring happens in InitializeComponent, so PreviousMenu changes made before it
@@ -19,11 +23,11 @@ namespace Simplex.Mobile.Views.Menu.MenuElements
 		/// back tap to the main menu; the XAML tap recognizer passes this value as the navigation
 		/// command's parameter.
 		/// </summary>
-		public static readonly global::Xamarin.Forms.BindableProperty PreviousMenuProperty =
-			global::Xamarin.Forms.BindableProperty.Create ("PreviousMenu", typeof(global::Simplex.Mobile.Commands.Navigation.MenuKind), typeof(global::Simplex.Mobile.Views.Menu.MenuElements.TitleMenuRegion), global::Simplex.Mobile.Commands.Navigation.MenuKind.Main);
+		public static readonly BindableProperty PreviousMenuProperty =
+			BindableProperty.Create ("PreviousMenu", typeof(MenuKind), typeof(TitleMenuRegion), MenuKind.Main);
 
-		public global::Simplex.Mobile.Commands.Navigation.MenuKind PreviousMenu {
-			get => (global::Simplex.Mobile.Commands.Navigation.MenuKind)GetValue (PreviousMenuProperty);
+		public MenuKind PreviousMenu {
+			get => (MenuKind)GetValue (PreviousMenuProperty);
 			set => SetValue (PreviousMenuProperty, value);
 		}
 	}
