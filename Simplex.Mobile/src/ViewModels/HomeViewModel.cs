@@ -322,9 +322,9 @@ namespace Simplex.Mobile.ViewModels
 
                         // Restores the previous selection by Id, because the filtered list holds
                         // new objects. If the Id is gone, the selection is cleared.
-                        var wasFound = selectedId != Guid.Empty;
+                        var hadSelection = selectedId != Guid.Empty;
 
-                        var sensor = wasFound ? Sensors.SingleOrDefault(s => s.Id == selectedId) : null;
+                        var sensor = hadSelection ? Sensors.SingleOrDefault(s => s.Id == selectedId) : null;
 
                         if (sensor == null)
                         {

@@ -48,9 +48,9 @@ namespace Simplex.Mobile.ViewModels.Menu
                     {
                         // The serializer type is LicenseInfoViewModel[], so the XML root must be
                         // an array of LicenseInfoViewModel elements.
-                        var sr = new XmlSerializer(Licenses.ToArray().GetType());
+                        var serializer = new XmlSerializer(Licenses.ToArray().GetType());
 
-                        LicenseInfoViewModel[] data = (LicenseInfoViewModel[])sr.Deserialize(reader);
+                        LicenseInfoViewModel[] data = (LicenseInfoViewModel[])serializer.Deserialize(reader);
                         Licenses.AddRange(data);
                     }
                 }
